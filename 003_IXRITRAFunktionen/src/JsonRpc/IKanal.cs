@@ -1,0 +1,10 @@
+namespace IXRITRA.Funktionen.JsonRpc;
+
+/// <summary>
+/// Identifies the channel by a name.
+/// </summary>
+public interface IKanal
+{
+    string KanalBezeichnung { get; }
+
+}
