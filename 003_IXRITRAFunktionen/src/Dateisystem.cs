@@ -220,7 +220,7 @@ namespace IXRITRA.Funktionen
         }
     }
 
-    public class File
+    public class GsFile
     {
         public static System.Collections.Generic.List<string> ReadAllLines(string Pfad, Encoding encoding)
         {
@@ -275,7 +275,7 @@ namespace IXRITRA.Funktionen
         {
             await Task.Run(() =>
             {
-                File.Copy(Source, Target, overwrite);
+                Copy(Source, Target, overwrite);
             });
         }
     }

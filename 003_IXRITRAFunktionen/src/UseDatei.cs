@@ -69,7 +69,7 @@ namespace IXRITRA.Funktionen
             if (!System.IO.File.Exists(_DateiPfad)) return false;
             // sperrdatei liegt auf Netzlaufwerk dort kann eine gelockte Datei hinterlassen sein
             // wenn windows abstürzt
-            if (File.IsFileLocked(_DateiPfad)) return true;
+            if (GsFile.IsFileLocked(_DateiPfad)) return true;
             // Sperrdatei kann von anderem Nutzer in Benutzung sein,
             // wenn wir nicht davon sein selber sind
             if (GetSperrInfo().IstSelber()) return false;

@@ -79,7 +79,7 @@ namespace IXRITRA.Funktionen.JsonRpc
         /// </summary>
         /// <param name="addresses">IP Adressen</param>
         /// <param name="port">der Port</param>
-        public async Task<T> ConnectAsync(IPAddress[] addresses, int port, bool SslVerwenden, object ClientTarget)
+        public async Task<T> ConnectAsync(IPAddress[] addresses, int port, bool SslVerwenden = false, object ClientTarget = null)
         {
             try
             {

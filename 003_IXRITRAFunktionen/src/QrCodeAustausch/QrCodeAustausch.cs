@@ -86,7 +86,7 @@ namespace IXRITRA.Funktionen.QrCodeAustausch
             if (RequestDatenTyp.ToLower() != QrCodeDatenTyp.ToLower())
                 return eSaveUploadResult.FalscherDatentyp;
 
-            return (await UploadAsync(Data)) ? eSaveUploadResult.Success : eSaveUploadResult.SaveFehler;
+            return (await UploadAsync(Data)) ? eSaveUploadResult.Erfolgreich : eSaveUploadResult.UploadFehler;
         }
 
         private string RequestDatenTyp { get; } = "";

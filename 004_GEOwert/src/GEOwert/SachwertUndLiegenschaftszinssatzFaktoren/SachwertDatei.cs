@@ -150,7 +150,7 @@ namespace GEOwert.SachwertUndLiegenschaftszinssatzFaktoren
 			System.Collections.Generic.List<string> gebäudeArten = new System.Collections.Generic.List<string>();
 			// The header line is skipped. An empty first column keeps the building types of the
 			// previous row, so a grid can continue over several rows.
-			foreach (var line in IXRITRA.Funktionen.File.ReadAllLines(Pfad, System.Text.Encoding.UTF8).Skip(1))
+			foreach (var line in IXRITRA.Funktionen.GsFile.ReadAllLines(Pfad, System.Text.Encoding.UTF8).Skip(1))
 			{
 				var data = line.Split(';');
 				if (string.IsNullOrWhiteSpace(data[0]) == false)

@@ -73,9 +73,7 @@ namespace IXRITRA.Logging.Sinks
         <body>
             <p>{Text}</p> </body> </html>";
 
-                // The body is the bare Text fragment, not the styled MailText document built just
-                // above.
-                mm.Body = Text;
+                mm.Body = MailText;
                 mm.IsBodyHTML = true;
                 string logEventText = s.ToString();
                 mm.Attachments.Add(new Attachment("logEvent.Log4NetXml", Encoding.UTF8.GetBytes(logEventText)));

@@ -6,7 +6,7 @@ namespace IXRITRA.Funktionen.WebApi.Lizenz.Datenbank
     /// <summary>
     /// Stellt die Lizenz einer Installation dar.
     /// </summary>
-    public class Seriennummer : Funktionen.MVVM.gsBindableBase
+    public class Seriennummer : MVVM.gsBindableBase
     {
         /// <summary>
         /// Primary key of the serial number; Aktivierung refers back to it through its own
@@ -267,7 +267,7 @@ namespace IXRITRA.Funktionen.WebApi.Lizenz.Datenbank
     /// <summary>
     /// Stellt Informationen für die Aktivierung dar.
     /// </summary>
-    public class Aktivierung : Funktionen.MVVM.gsBindableBase
+    public class Aktivierung : MVVM.gsBindableBase
     {
         public int AktivierungId { get; set; }
 
