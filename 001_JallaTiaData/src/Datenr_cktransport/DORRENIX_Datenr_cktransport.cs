@@ -1,11 +1,9 @@
 using System.Text.Encodings.Web;
 using System.Text.Json;
-using Ixritra.Funktionen;
+using IXRITRA.Funktionen;
 using JallaTia.Data.Datenhaltung.DORRENIX_Adresse;
 using JallaTia.Data.Datenhaltung.DORRENIX_Auftrag;
-using JallaTia.Data.Datenhaltung.DORRENIX_Serverinfo;
 using JallaTia.Data.Datenrücktransport.JsonRpc.Kanäle;
-using JallaTia.Data.Internal.Datenrücktransport;
 using StreamJsonRpc;
 
 namespace JallaTia.Data.Datenrücktransport

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Threading.Tasks;
 using System.Runtime.Serialization;
 using System.Text.Json.Serialization;

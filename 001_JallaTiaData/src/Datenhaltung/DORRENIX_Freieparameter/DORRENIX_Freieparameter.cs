@@ -1,4 +1,4 @@
-using IXRITRA.Funktionen.Extension;
+using IXRITRA.Funktionen.Extensions;
 using IXRITRA.Funktionen.Kompatibilitaet.Datenbank.LiteDb;
 using JallaTia.Data.Datenhaltung.JsonDB;
 using LiteDB;

@@ -1,9 +1,7 @@
 using IXRITRA.Funktionen.Kompatibilitaet;
 using IXRITRA.Funktionen.MVVM;
 using JallaTia.Data.Datenhaltung.DORRENIX_Auftrag;
-using JallaTia.Data.Datenhaltung.DORRENIX_Zeitkonto;
 using JallaTia.Data.Datenhaltung.JsonDB;
-using JallaTia.Data.Datenhaltung.Serialisierung;
 using Serilog;
 using System;
 using System.IO;

@@ -1,5 +1,4 @@
 using JallaTia.Data.Datenhaltung.DORRENIX_Programmparameter;
-using JallaTia.Data.Datenhaltung.DORRENIX_TimeTrack;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

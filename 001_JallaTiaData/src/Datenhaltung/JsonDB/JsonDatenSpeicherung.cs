@@ -19,28 +19,6 @@ using JallaTia.Data.Datenhaltung.JsonDB.DatentypKonverter;
 namespace JallaTia.Data.Datenhaltung.JsonDB
 {
     /// <summary>
-    /// Interface für spezielle Methoden nach JSON_Deserialize
-    /// </summary>
-    interface After_Json_DeserializeObject
-    {
-        /// <summary>
-        /// Called by FromByte only on the Newtonsoft fallback path.
-        /// </summary>
-        void After_DeserializeObject();
-    }
-
-    /// <summary>
-    /// Interface für spezielle Methoden vor JSON_SerializeObject
-    /// </summary>
-    interface Before_Json_SerializeObject
-    {
-        /// <summary>
-        /// Called by AsByte before the object is serialized.
-        /// </summary>
-        void Before_SerializeObject();
-    }
-
-    /// <summary>
     /// Basisklasse für Daten, die als JSON gespeichert werden
     /// </summary>
     [Serializable]

@@ -93,7 +93,7 @@ public class JsonRpcClient : IDisposable
 
             logger.Information($"jsonrpc.ConnectAsync({BaseAddress})");
 
-            _client = new KanalClient(eMessageFormatter.MsgPack);
+            _client = new KanalClient(eMessageFormatter.MessagePackFormatter);
 
             // All resolved addresses are handed to ConnectAsync. An empty lookup drops the client
             // and returns false.

@@ -1,4 +1,3 @@
-using JallaTia.Data.Datenhaltung.Stundenzettel;
 using JallaTia.Data.Datenrücktransport.JsonRpc;
 using JallaTia.Data.Datenrücktransport.JsonRpc.Kanäle;
 

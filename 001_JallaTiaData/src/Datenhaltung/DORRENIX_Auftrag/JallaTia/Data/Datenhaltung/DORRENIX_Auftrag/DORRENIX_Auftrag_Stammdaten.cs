@@ -1,15 +1,13 @@
 using JallaTia.Data.Datenhaltung.DORRENIX_Adresse;
-using JallaTia.Data.Datenhaltung.DORRENIX_Ausfuehrungszeit;
 using JallaTia.Data.Datenhaltung.DORRENIX_Auftrag.DORRENIX_Auftrag_Beteiligter;
 using JallaTia.Data.Datenhaltung.DORRENIX_Auftrag.DORRENIX_Ablaufdaten;
 using JallaTia.Data.Datenhaltung.JsonDB;
-using JallaTia.Data.Datenhaltung.UniqueMobileID;
 using Serilog;
 using System;
 using System.Runtime.Serialization;
 
 
-namespace JallaTia.Data.Datenhaltung.DORRENIX_Auftrag.JallaTia.Data.Datenhaltung.DORRENIX_Auftrag
+namespace JallaTia.Data.Datenhaltung.DORRENIX_Auftrag
 {
     /// <summary>
     /// Order metadata stored through JsonDatenSpeicherung, currently holding the navigation links.
