@@ -150,6 +150,14 @@ namespace GEOwert
         }
 
         /// <summary>
+        /// The value, but never below min: 0.Minimum(1) gives 1.
+        /// </summary>
+        public static int Minimum(this int value, int min)
+        {
+            return System.Math.Max(value, min);
+        }
+
+        /// <summary>
         /// The currency symbol comes from the current culture, not from the project.
         /// </summary>
         public static string AlsBetrag(this decimal value)

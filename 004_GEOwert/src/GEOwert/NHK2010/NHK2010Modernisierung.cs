@@ -1,6 +1,6 @@
 using GEOwert.ImmowertV2021.RestnutzungsDauer;
 using GEOwert.Projekt;
-using GEOwert.Projekt.Information;
+using static GEOwert.Projekt.Information;
 using System;
 using System.Collections.Generic;
 using System.Linq;

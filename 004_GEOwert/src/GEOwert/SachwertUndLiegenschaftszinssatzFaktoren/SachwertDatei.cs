@@ -41,7 +41,7 @@ namespace GEOwert.SachwertUndLiegenschaftszinssatzFaktoren
 		}
 		public decimal GetSachwertFaktor(string Nutzung, decimal Wert, System.DateTime Wertermittlungsstichtag)
 		{
-			return GEOwert.KlassenUndFunktionen.AusgabeRundungProzentExtension.RundungSachwertfaktor(_getSachwertFaktorUngerundet(Nutzung, Wert, Wertermittlungsstichtag));
+			return GEOwert.AusgabeRundungProzentExtension.RundungSachwertfaktor(_getSachwertFaktorUngerundet(Nutzung, Wert, Wertermittlungsstichtag));
 		}
 		private decimal _getSachwertFaktorUngerundet(string Nutzung, decimal Wert, System.DateTime Wertermittlungsstichtag)
 		{

@@ -127,6 +127,6 @@ namespace GEOwert.SachwertUndLiegenschaftszinssatzFaktoren
 		/// Every assigned value is rounded at once, so Zins never holds an unrounded figure; _zins
 		/// is public and bypasses this rounding.
 		/// </summary>
-		public decimal Zins { get => _zins; set => _zins = GEOwert.KlassenUndFunktionen.AusgabeRundungProzentExtension.RundungLiegenschaftszins(value); }
+		public decimal Zins { get => _zins; set => _zins = GEOwert.AusgabeRundungProzentExtension.RundungLiegenschaftszins(value); }
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
-using ValmeLix.VerbraucherpreisIndex;
-using ValmeLix.Extensions;
+using GEOwert.VerbraucherpreisIndex;
+using GEOwert;
 
 namespace ValmeLix.ImmowertV2021
 {
@@ -20,7 +20,7 @@ namespace ValmeLix.ImmowertV2021
             StringBuilder csv = new StringBuilder();
             // The index factor for dt scales every base amount below. Example: a factor of 1.2
             // turns 230 into 276, 275 into 330 and 30 into 36.
-            var kostenAnpassung = ValmeLix.VerbraucherpreisIndex.VerbraucherpreisIndex.Instanz.GetInstandhaltungsKostenAnpassungsfaktor(dt);
+            var kostenAnpassung = GEOwert.VerbraucherpreisIndex.VerbraucherpreisIndex.Instanz.GetInstandhaltungsKostenAnpassungsfaktor(dt);
 
             // Header der CSV Datei
             csv.AppendLine("Erste Zeile der Überschrift wird übersrprungen");
@@ -42,7 +42,7 @@ namespace ValmeLix.ImmowertV2021
         public static string GetCsvInstandhaltungskostenJeWohnfläche(DateTime dt)
         {
             StringBuilder csv = new StringBuilder();
-            var kostenAnpassung = ValmeLix.VerbraucherpreisIndex.VerbraucherpreisIndex.Instanz.GetInstandhaltungsKostenAnpassungsfaktor(dt);
+            var kostenAnpassung = GEOwert.VerbraucherpreisIndex.VerbraucherpreisIndex.Instanz.GetInstandhaltungsKostenAnpassungsfaktor(dt);
 
             // Header der CSV Datei
             csv.AppendLine("Erste Zeile der Überschrift wird übersrprungen");
@@ -60,7 +60,7 @@ namespace ValmeLix.ImmowertV2021
         public static string GetCsvInstandhaltungskostenPauschal(DateTime dt)
         {
             StringBuilder csv = new StringBuilder();
-            var kostenAnpassung = ValmeLix.VerbraucherpreisIndex.VerbraucherpreisIndex.Instanz.GetInstandhaltungsKostenAnpassungsfaktor(dt);
+            var kostenAnpassung = GEOwert.VerbraucherpreisIndex.VerbraucherpreisIndex.Instanz.GetInstandhaltungsKostenAnpassungsfaktor(dt);
 
             // Header der CSV Datei
             csv.AppendLine("Erste Zeile der Überschrift wird übersrprungen");

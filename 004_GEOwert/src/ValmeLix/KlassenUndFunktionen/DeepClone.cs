@@ -1,7 +1,7 @@
-using ValmeLix.Serialisierer;
+using GEOwert.Serialisierer;
 
 
-namespace ValmeLix.KlassenUndFunktionen
+namespace GEOwert.KlassenUndFunktionen
 {
     /// <summary>
     /// Für das DeepCloning, von konkreten Klassen bzw. Objekten

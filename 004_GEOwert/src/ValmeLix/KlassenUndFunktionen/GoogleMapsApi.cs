@@ -1,8 +1,7 @@
-using Ixritra.Funktionen;
 using System;
 using System.Diagnostics;
 
-namespace ValmeLix.KlassenUndFunktionen
+namespace GEOwert.KlassenUndFunktionen
 {
     static class GoogleMapsApi
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValmeLix.KlassenUndFunktionen
+namespace GEOwert.KlassenUndFunktionen
 {
     /// <summary>
     /// Named Math, which hides System.Math inside this namespace. Calls to System.Math here must be

@@ -4,7 +4,7 @@ using System.Linq;
 using Serilog;
 
 
-namespace ValmeLix.Konstanten
+namespace GEOwert.Konstanten
 {
     /// <summary>
     /// erlaubt die Definition, Editierung und Ausgabe der ansicht-bezogenen Texte

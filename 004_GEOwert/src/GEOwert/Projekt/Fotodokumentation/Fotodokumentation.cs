@@ -1,4 +1,3 @@
-using Ixritra.Druck.Druckgrammatik;
 using GEOwert.Mvvm;
 using System;
 using System.Collections.Generic;

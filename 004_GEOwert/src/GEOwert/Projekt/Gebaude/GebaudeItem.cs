@@ -98,7 +98,7 @@ namespace GEOwert.Projekt.Gebaude
         {
             Bewirtschaftungskosten.parentBWT = this.parent.parent;
             Bewirtschaftungskosten.parentGebaude = this;
-            Bewirtschaftungskosten.ArtDerRohertragsErmittlung = Bewirtschaftungskosten.eArtDerRohertragsErmittlung.EinzelGebaude;
+            Bewirtschaftungskosten.ArtDerRohertragsErmittlung = Projekt.Bewirtschaftungskosten.Bewirtschaftungskosten.eArtDerRohertragsErmittlung.EinzelGebaude;
             foreach (Bauteil b in this.BauteileBeiHerstellung)
             {
                 b.SetParent(this);
@@ -173,7 +173,7 @@ namespace GEOwert.Projekt.Gebaude
                     _Bewirtschaftungskosten = new Bewirtschaftungskosten.Bewirtschaftungskosten();
                 }
                 _Bewirtschaftungskosten.parentGebaude = this;
-                _Bewirtschaftungskosten.ArtDerRohertragsErmittlung = Bewirtschaftungskosten.eArtDerRohertragsErmittlung.EinzelGebaude;
+                _Bewirtschaftungskosten.ArtDerRohertragsErmittlung = Projekt.Bewirtschaftungskosten.Bewirtschaftungskosten.eArtDerRohertragsErmittlung.EinzelGebaude;
                 return _Bewirtschaftungskosten;
             }
             set
@@ -812,7 +812,7 @@ namespace GEOwert.Projekt.Gebaude
 
             if (this.ArtDerErtragswertermittlung == eArtDerGebaudewertErmittlung.Pauschal || WohnflächeDecoplied.Projekte.Any() == false)
             {
-                result.Add(new Mieteinheit(this, "", Wohnfläche, Grundertrag, eArtDerNettoKaltmiete.QuadratMeter));
+                result.Add(new Mieteinheit(this, "", Wohnfläche, Grundertrag, eArtDerNettoKaltmiete.NachFlaechenberechnung));
             }
             else
             {

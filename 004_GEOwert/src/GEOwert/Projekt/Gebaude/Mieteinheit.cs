@@ -40,7 +40,7 @@ namespace GEOwert.Projekt.Gebaude
                 // Unit values appear only when the building values rent per unit. Otherwise the
                 // building answers, so the same key can print a building-level value.
                 case "gb":
-                    if(Parent.ArtDerErtragswertermittlung == Gebaude.eArtDerErtragswertermittlung.MonatlicheNettoKaltmieteInEinheiten)
+                    if(Parent.ArtDerErtragswertermittlung == GebaudeItem.eArtDerGebaudewertErmittlung.Detailiert)
                     {
                         // A flat rent has no rent per m², so the table shows "pauschal" instead of
                         // an amount.
@@ -53,12 +53,12 @@ namespace GEOwert.Projekt.Gebaude
                         return Parent.GetVariablenErgebnis(Variable);
 
                 case "wf":
-                    if(Parent.ArtDerErtragswertermittlung == Gebaude.eArtDerErtragswertermittlung.MonatlicheNettoKaltmieteInEinheiten)
+                    if(Parent.ArtDerErtragswertermittlung == GebaudeItem.eArtDerGebaudewertErmittlung.Detailiert)
                         return Fläche.AlsFlaeche() + " m²";
                     else
                         return Parent.GetVariablenErgebnis(Variable);
                 case "kaltmiete":
-                    if(Parent.ArtDerErtragswertermittlung == Gebaude.eArtDerErtragswertermittlung.MonatlicheNettoKaltmieteInEinheiten)
+                    if(Parent.ArtDerErtragswertermittlung == GebaudeItem.eArtDerGebaudewertErmittlung.Detailiert)
                     {
                         // Rent by area is rounded to cents before formatting. Example: 72.343 m² ×
                         // 5.00 = 361.715, which prints as 361.72.
@@ -70,7 +70,7 @@ namespace GEOwert.Projekt.Gebaude
                     else
                         return Parent.GetVariablenErgebnis(Variable);
                 case "kaltmiete12":
-                    if(Parent.ArtDerErtragswertermittlung == Gebaude.eArtDerErtragswertermittlung.MonatlicheNettoKaltmieteInEinheiten)
+                    if(Parent.ArtDerErtragswertermittlung == GebaudeItem.eArtDerGebaudewertErmittlung.Detailiert)
                     {
                         // Rounds the monthly amount first and then multiplies by 12, so the yearly
                         // value matches twelve printed months. Example: 361.72 × 12 = 4,340.64,

@@ -229,16 +229,16 @@ namespace GEOwert.Projekt.Spracherkennung
                         if (temp.Contains("-"))
                         {
                             var t = temp.Split(new char[] { '-' });
-                            foreach (var zahl in t)
+                            for (int j = 0; j < t.Length; j++)
                             {
                                 if (first)
                                 {
-                                    result = decimal.Parse(zahl);
+                                    result = decimal.Parse(t[j]);
                                     first = false;
                                     continue;
                                 }
 
-                                result -= decimal.Parse(zahl);
+                                result += j == 0 ? decimal.Parse(t[j]) : -decimal.Parse(t[j]);
                             }
                         }
                         else if (first)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace ValmeLix.Projekt.Gebaude
+namespace GEOwert.Projekt.Gebaude
 {
     /// <summary>
     /// Print item for one building component; answers placeholder lookups by name and offers no

@@ -1,9 +1,9 @@
-using ValmeLix.Mvvm;
+using GEOwert.Mvvm;
 using IXRITRA.Druck;
 using System;
 using System.Collections.Generic;
 
-namespace ValmeLix.Projekt.Gebaude
+namespace GEOwert.Projekt.Gebaude
 {
     /// <summary>
     /// Modernization item with points; bindable for editing and printable.

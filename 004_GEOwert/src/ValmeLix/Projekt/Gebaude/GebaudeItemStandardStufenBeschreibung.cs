@@ -2,7 +2,7 @@ using IXRITRA.Druck;
 using System;
 using System.Collections.Generic;
 
-namespace ValmeLix.Projekt.Gebaude
+namespace GEOwert.Projekt.Gebaude
 {
     /// <summary>
     /// Describes one quality level for printing; all three texts are set only through the

@@ -1,12 +1,6 @@
 using IXRITRA.Druck;
 using GEOwert.Konstanten;
 using GEOwert.Mvvm;
-using GEOwert.Mvvm.Interfaces;
-using GEOwert.Projekt.Flaechenberechnung;
-using GEOwert.Projekt.Gebaeude;
-using GEOwert.Projekt.Gebaeude.Flaechenberechnung;
-using GEOwert.Projekt.Gebäude.Flaechenberechnung;
-using IxritraFunktionen;
 using Serilog;
 using System;
 using System.Collections;

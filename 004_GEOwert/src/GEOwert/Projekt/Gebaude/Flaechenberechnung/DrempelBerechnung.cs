@@ -122,7 +122,8 @@ namespace GEOwert.Projekt.Gebaude.Flaechenberechnung
             // entry.
             decimal _A = _parent.A;
 
-            if (!IstDefiniert())
+            // A wall of 2 m or more leaves the whole width at full height: nothing to deduct.
+            if (!IstDefiniert() || Höhe >= 2)
                 return 0;
 
             if (Höhe < 1)
@@ -130,7 +131,7 @@ namespace GEOwert.Projekt.Gebaude.Flaechenberechnung
                 // unter 1 m Drempel
                 if (längeBis1Meter() > _A)
                 {
-                    return 0; // Kapplung weit unten: kein Abzug
+                    return (_A * Länge).KaufmännischRunden(); // ganze Breite unter 1 m: voller Abzug
                 }
                 else if (längeBis2Meter() > _A)
                 {

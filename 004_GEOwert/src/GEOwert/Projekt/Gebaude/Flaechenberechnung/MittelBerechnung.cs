@@ -1,6 +1,4 @@
 using GEOwert.Mvvm;
-using GEOwert.Projekt.Gebaeude;
-using GEOwert.Projekt.Gebäude.Flaechenberechnung;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace GEOwert.Projekt.Fotodokumentation
+{
+    public enum eAnzahlFotosJeSeite
+    {
+        EinFotoJeSeite,
+        ZweiFotosJeSeite,
+        VierFotosJeSeite
+    }
+
+    /// <summary>
+    /// A photo folder of the project: the photos' thumbnails and names; the full images are kept
+    /// outside the project file under <see cref="FotoHandling.cBildverzeichnis"/>.
+    /// </summary>
+    public class Fotomappe
+    {
+        /// <summary>
+        /// Adding or removing a photo changes the project file.
+        /// </summary>
+        public Fotomappe()
+        {
+            lstFotos.CollectionChanged += (s, e) => Datei.SetDirty();
+        }
+
+        public string Bezeichnung { get; set; } = "";
+
+        public ObservableCollection<FotoItem> lstFotos { get; } = new ObservableCollection<FotoItem>();
+
+        public eAnzahlFotosJeSeite AnzahlFotosJeSeite { get; set; } = eAnzahlFotosJeSeite.ZweiFotosJeSeite;
+
+        public int Rastergröße { get; set; }
+
+        /// <summary>
+        /// Name for the next photo of this origin: for a room "Room_Floor_n", for the project
+        /// "Projekt_n", else "Foto_n"; n counts the photos of that origin in this folder.
+        /// </summary>
+        public string GetNächsteFotoBezeichnung(Guid herkunft)
+        {
+            int nummer = lstFotos.Count(x => x.BerechnungsId == herkunft) + 1;
+            if (herkunft == FotoItem.GuidProjektFoto)
+                return $"Projekt_{nummer}";
+            var raum = Datei.Instanz?.Information.Flurstuecke.lstBewertungsteilbereiche
+                .SelectMany(x => x.Gebaeude.lstGebaeude)
+                .SelectMany(x => x.BerechnungWohnfläche.Projekte)
+                .SelectMany(x => x.Berechnungen)
+                .FirstOrDefault(x => x.ID == herkunft);
+            return raum != null ? raum.FotoBezeichnung(nummer) : $"Foto_{nummer}";
+        }
+    }
+}
