@@ -8,8 +8,8 @@ using JallaTia.Data;
 using JallaTia.Data.Fremdprogramm;
 using IXRITRA.XF.Controls;
 using IXRITRA.XF.Funktionen;
-using ZXing.Net.Mobile.Forms;
 using GEOWertWF.Klassen;
+using Konstanten = GEOWertWF.Klassen.Konstanten;
 using System.ComponentModel;
 using GEOWertWF.Klassen.Leica.Disto;
 using System.Threading.Tasks;
@@ -17,7 +17,6 @@ using GEOWertWF.Views;
 using GEOWertWF.KameraOS;
 using GEOwert.NHK2010;
 using GEOwert.BaupreisIndex;
-using GEOWertWF.Views.Anlagenklassifizierung;
 
 namespace GEOWertWF
 {
@@ -66,7 +65,7 @@ namespace GEOWertWF
             BaupreisIndex.Instanz = new BaupreisIndex();
 
             // One hour, since TimeSpan(1, 0, 0) is hours, minutes and seconds.
-            WebApi.Einstellungen.Timeout = new TimeSpan(1, 0, 0);
+            IXRITRA.Funktionen.WebApi.Einstellungen.Timeout = new TimeSpan(1, 0, 0);
 
             Anwendung.Fenster.SetNavigationBarColor(System.Drawing.Color.FromArgb(255, 32, 33, 36));
             Anwendung.Fenster.SetStatusBarColor(System.Drawing.Color.FromArgb(255, 32, 33, 36));

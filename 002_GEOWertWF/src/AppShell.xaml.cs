@@ -1,6 +1,7 @@
 using JallaTia.Data.Extensions;
 using Xamarin.Forms;
 using GEOWertWF.Klassen;
+using Konstanten = GEOWertWF.Klassen.Konstanten;
 using GEOWertWF.Klassen.Extensions;
 using GEOWertWF.Views;
 using GEOWertWF.Views.Einstellungen;

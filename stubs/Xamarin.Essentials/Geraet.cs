@@ -33,5 +33,11 @@ namespace Xamarin.Essentials
 
     public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
 
-    public static class Permissions { }
+    public static class Permissions
+    {
+        public abstract class BasePermission { }
+        public class Camera : BasePermission { }
+        /// <summary>This machine has no permission prompts: every permission is granted.</summary>
+        public static Task<PermissionStatus> RequestAsync<T>() where T : BasePermission, new() => Task.FromResult(PermissionStatus.Granted);
+    }
 }

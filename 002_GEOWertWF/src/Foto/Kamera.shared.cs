@@ -1,6 +1,4 @@
-using IXRITRA.Funktionen.MethodenStatisch;
 using IXRITRA.Logging;
-using IXRITRA.XF.Forms.MessageBox;
 using IXRITRA.XF.Forms.Progress;
 using IXRITRA.XF.Funktionen;
 using GEOwert.Projekt.Fotodokumentation;

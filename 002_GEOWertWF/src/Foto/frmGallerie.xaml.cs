@@ -124,9 +124,9 @@ namespace GEOWertWF.Foto
         }
 
         /// <summary>
-        /// Mirrors changes of the project photo list into lstFotos on the main thread. Additions
-        /// are not filtered by BerechnungsId, so every added photo appears here; only the first
-        /// item of each change is used.
+        /// Mirrors changes of the project photo list into lstFotos on the main thread. Only
+        /// additions of this origin (BerechnungsId) appear here; only the first item of each
+        /// change is used.
         /// </summary>
         private void LstFotos_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -135,6 +135,8 @@ namespace GEOWertWF.Foto
                 switch (e.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
+                        if (((FotoItem)e.NewItems[0]).BerechnungsId != Herkunft)
+                            break;
                         // Inserted at index 0 to keep the newest-first order from Init2.
                         lstFotos.Insert(0, (FotoItem)e.NewItems[0]);
 

@@ -4,7 +4,6 @@ using GEOWertWF.Converter;
 using GEOWertWF.Foto;
 using GEOWertWF.Kamera2.ViewModels;
 using GEOWertWF.Kamera2.Views;
-using GEOWertWF.Res;
 using System;
 using System.Linq;
 using Xamarin.Essentials;

@@ -10,10 +10,8 @@ using Serilog;
 using GEOwert.Mvvm;
 using IXRITRA.Funktionen;
 using IXRITRA.Funktionen.Datenbank.SQLite;
-using IXRITRA.Funktionen.Mobile;
 using IXRITRA.Funktionen.Datenbank.SQLite.FileStorage;
 using System.Text.RegularExpressions;
-using GEOWertWF.Res;
 using IXRITRA.Funktionen.Kompatibilitaet.Datenbank.LiteDb;
 
 namespace GEOWertWF.Klassen
@@ -494,7 +492,7 @@ namespace GEOWertWF.Klassen
                                 // The file list is read only once, and only if some photo needs
                                 // moving.
                                 if (dateien == null)
-                                    dateien = this.Fotomappe.GetFiles($"{GEOwert.Projekt.Fotodokumentation.FotoHandling.cBildverzeichnis}");
+                                    dateien = this.Fotomappe.GetFiles($"{GEOwert.Projekt.Fotodokumentation.FotoHandling.cBildverzeichnis}/");
                                 // A photo already in the store is not uploaded again, but it is
                                 // still cleared from the project.
                                 if (!dateien.Where(x => x.FullName == $"{GEOwert.Projekt.Fotodokumentation.FotoHandling.cBildverzeichnis}/" + foto.ID + ".jpg").Any())

@@ -1,4 +1,3 @@
-using GEOWertWF.Res;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

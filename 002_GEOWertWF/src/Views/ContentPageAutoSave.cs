@@ -3,7 +3,6 @@ using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using IXRITRA.XF.Controls;
-using Ixritra.Daten;
 using DevExpress.XamarinForms.Editors;
 
 namespace GEOWertWF.Views

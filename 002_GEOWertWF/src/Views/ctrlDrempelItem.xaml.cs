@@ -1,5 +1,4 @@
 using IXRITRA.XF.Controls;
-using GEOwert.Geschoss;
 using GEOWertWF.Converter;
 using GEOWertWF.Klassen.Konstanten;
 using System;
@@ -8,8 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using GEOWertWF.Klassen;
-using GeoWert.Service.Language;
-using GEOwertWFCore;
 using GEOwert.Projekt.Gebaude.Flaechenberechnung;
 
 namespace GEOWertWF.Views

@@ -6,12 +6,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using GEOWertWF.Klassen;
 using GEOWertWF.Converter;
-using GEOWertWF.Views.Projektauswahl.Einstellungen;
 using IXRITRA.Logging;
 using IXRITRA.XF.Controls;
 using GEOwert.Mvvm;
 using GEOwert.Projekt.Gebaude.Flaechenberechnung;
-using Ixritra.Funktionen;
 using Serilog;
 
 namespace GEOWertWF.Views

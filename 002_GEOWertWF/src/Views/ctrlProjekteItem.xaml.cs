@@ -1,5 +1,6 @@
 using DevExpress.XamarinForms.CollectionView;
-using GEOmobileLT.Controls.GsActionSheet;
+using GEOmobileLT.Controls;
+using static GEOmobileLT.Controls.GsActionSheet;
 using IXRITRA.XF.Funktionen;
 using IXRITRA.XF.Forms.Progress;
 using GEOWertWF.Klassen;

@@ -17,6 +17,22 @@ public partial class frmGebaude : ContentPageAutoSave
     private ToolbarItem _tbiSSotierungStarten;
     private GebaudeItem _GebaeudeItem;
 
+    public frmGebaude(GebaudeItem gebaudeItem)
+    {
+        InitializeComponent();
+        _GebaeudeItem = gebaudeItem;
+        Sortieren = new clsSortierung();
+
+        _tbiSSotierungStarten = new ToolbarItem { Text = "Sortieren", IconImageSource = Icons.DragDropIcon.Hell };
+        _tbiSSotierungStarten.Clicked += _tbiSortierungStarten_Clicked;
+        ErstelleToolbar();
+
+        lstGeschosse.ItemsSource = _GebaeudeItem.BerechnungWohnfläche.Projekte;
+        _GebaeudeItem.PropertyChanged += gebaude_PropertyChanged;
+        _GebaeudeItem.BerechnungWohnfläche.PropertyChanged += B_PropertyChanged;
+        BindingContext = _GebaeudeItem;
+    }
+
     public void ErstelleToolbar()
     {
         ToolbarItems.Add(_tbiSSotierungStarten);
@@ -64,7 +80,7 @@ public partial class frmGebaude : ContentPageAutoSave
         var sprache = await App.SpracheZuText.GetSpracheZuText("Bezeichnung Gebäude");
         if (!string.IsNullOrWhiteSpace(sprache))
         {
-            ((Geschoss)BindingContext).Bezeichnung = sprache;
+            ((GebaudeItem)BindingContext).Bezeichnung = sprache;
         }
     }
 

@@ -1,10 +1,9 @@
-using Ixritra.Funktionen;
-using Ixritra.Funktionen.Overload;
 using GEOwert;
 using GEOwert.Projekt;
 using GEOwert.Projekt.Gebaude.Flaechenberechnung;
 using GEOwert.Projekt.Spracherkennung;
 using GEOWertWF.Klassen;
+using Konstanten = GEOWertWF.Klassen.Konstanten;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -22,6 +21,19 @@ namespace GEOWertWF.Views
         public frmGeschoss()
         {
             InitializeComponent();
+        }
+
+        public frmGeschoss(Geschoss geschoss) : this()
+        {
+            Sortieren = new clsSortierung();
+
+            _tbiSSotierungStarten = new ToolbarItem { Text = "Sortieren", IconImageSource = Konstanten.Icons.DragDropIcon.Hell };
+            _tbiSSotierungStarten.Clicked += _tbiSortierungStarten_Clicked;
+            ErstelleToolbar();
+
+            geschoss.PropertyChanged += Geschoss_PropertyChanged;
+            BindingContext = geschoss;
+            BeschreibeFlächen();
         }
 
         ToolbarItem _tbiSSotierungStarten;
@@ -131,7 +143,7 @@ namespace GEOWertWF.Views
             if (GEO.Berechnungen.Any())
             {
                 // Scrolls to the last room, so a room that was just added is visible.
-                lstRäume.ScrollTo(GEO.Berechnungen.LastOrDefault(),position: ScrollToPosition.Start,animate: true);
+                lstRäume.ScrollTo(GEO.Berechnungen.LastOrDefault(),position: ScrollToPosition.Start,animated: true);
             }
         }
 

@@ -29,6 +29,31 @@ public partial class frmProjekt : ContentPageAutoSave
     private ToolbarItem _tbiSortierungStarten;
     public clsSortierung Sortieren { get; set; }
 
+    public frmProjekt()
+    {
+        InitializeComponent();
+        Sortieren = new clsSortierung();
+
+        // The buildings of the first valuation subarea, where new buildings are added too.
+        GEOwert.Projekt.Gebaude.Gebaude gebaeude = App.Projekt.Projekt.Information.Flurstuecke.lstBewertungsteilbereiche[0].Gebaeude;
+        _GebäudeCollection = gebaeude.lstGebaeude;
+        DummyGebaeudeKorrektur();
+        lstGebaeude.ItemsSource = _GebäudeCollection;
+
+        _tbiKamera = new ToolbarItem { Text = Texte.FotoAufnehmen, IconImageSource = Icons.Kamera.Hell };
+        _tbiKamera.Clicked += tbiKamera_Clicked;
+        _tbiGallerie = new ToolbarItem { Text = Texte.GallerieTitel, IconImageSource = Icons.Gallerie.Hell };
+        _tbiGallerie.Clicked += TbiGallerie_Clicked;
+        _tbiSortierungStarten = new ToolbarItem { Text = "Sortieren", IconImageSource = Icons.DragDropIcon.Hell };
+        _tbiSortierungStarten.Clicked += _tbiSortierungStarten_Clicked;
+        ErstelleToolbarItems();
+
+        Appearing += FrmProjekt_Appearing;
+        base.BindingContextChanged += BindingContextChanged;
+        _GebäudeCollection.CollectionChanged += ProjekteCollectionChanged;
+        BindingContext = gebaeude;
+    }
+
     /// <summary>
     /// Only the first entry is checked: an empty name there is replaced by the default residential
     /// building text. Later entries keep an empty name.
@@ -156,7 +181,7 @@ public partial class frmProjekt : ContentPageAutoSave
         GebaudeItem g = ((MenuItem)sender).CommandParameter as GebaudeItem;
 
         if (await DisplayAlert(string.Empty,
-            string.Format("Geschoss '{0}' löschen?", g.Bezeichnung),
+            string.Format("Gebäude '{0}' löschen?", g.Bezeichnung),
             "Ja, endgültig löschen", "Nein"))
         {
             _GebäudeCollection.Remove(g);

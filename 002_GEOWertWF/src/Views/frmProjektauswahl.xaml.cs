@@ -251,7 +251,7 @@ namespace GEOWertWF.Views
             var scanningOptions = new MobileBarcodeScanningOptions()
             {
                 // https://docs.microsoft.com/en-us/xamarin/xamarin-forms/platform/barcodes#optimize-scan-area
-                PossibleFormats = new BarcodeFormat[] { BarcodeFormat.QR_CODE }
+                PossibleFormats = new List<BarcodeFormat> { BarcodeFormat.QR_CODE }
             };
             return scanningOptions;
         }

@@ -162,8 +162,9 @@ namespace GEOWertWF.Views.Projektauswahl.Projekt.Gebaude.Geschoss.Raum
                 // With no readings the field still gets overwritten, with a formatted zero.
                 Eingabe.Text = 0.ToString("N2");
             }
-            // The value is written before popping, so it is already in place when the calling page
-            // reappears.
+            // The value is written and confirmed (Completed stores it in the line) before popping,
+            // so it is already in place when the calling page reappears.
+            Eingabe.SendCompleted();
             await Shell.Current.Navigation.PopAsync();
         }
 
