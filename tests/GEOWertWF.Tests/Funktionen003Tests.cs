@@ -14,6 +14,8 @@ namespace GEOWertWF.Tests
         Task<string> EchoAsync(string text);
     }
 
+    // In the app tests' collection: both set the static Web API address, so they must not run at the same time.
+    [Collection("App")]
     public class Funktionen003Tests
     {
         private class Echo : iEcho
