@@ -27,8 +27,8 @@ namespace Xamarin.Essentials
 
     public static class Vibration
     {
-        /// <summary>This machine has no vibration motor: nothing happens.</summary>
-        public static void Vibrate(double duration) { }
+        /// <summary>This machine has no vibration motor: the console shows it instead.</summary>
+        public static void Vibrate(double duration) => Console.WriteLine($"(vibriert {duration} ms)");
     }
 
     public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
