@@ -95,8 +95,9 @@ namespace GEOWertWF.Views
                 return;
             }
 
-            // "Fläche" must match the model's property name exactly, including the umlaut.
-            if (e.PropertyName == "A" || e.PropertyName == "B" || e.PropertyName == "Fläche")
+            // "Fläche" must match the model's property name exactly, including the umlaut. A room
+            // switched to lump sums (IsPauschal) changes the area and the locks of every row.
+            if (e.PropertyName == "A" || e.PropertyName == "B" || e.PropertyName == "Fläche" || e.PropertyName == "IsPauschal")
             {
                 BeschreibeValues();
                 return;
@@ -350,10 +351,10 @@ namespace GEOWertWF.Views
                                                                               "manuell", 
                                                                               OptionsItems);
 
-                        // A null result means the sheet was dismissed without a choice; the whole
-                        // handler returns here, so CheckNeuEingabe at the end is skipped for this
-                        // path only.
-                        if (NeueAnteil == null)
+                        // A null result (dismissed) or "Abbruch" (cancel button) leaves the share;
+                        // the whole handler returns here, so CheckNeuEingabe at the end is skipped
+                        // for this path only.
+                        if (NeueAnteil == null || NeueAnteil == "Abbruch")
                         {
                             //Auswahl nur geschlossen
                             return;
