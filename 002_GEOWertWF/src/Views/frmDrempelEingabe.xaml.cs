@@ -163,6 +163,8 @@ namespace GEOWertWF.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // OnDisappearing clears the binding, also when a long press opened the single-distance page on top; bind again.
+            BindingContext = BerechnungsAnsatz;
             // Subscribed here and removed in OnDisappearing, so the page only handles readings
             // while it is shown.
             App.Disto.WinkelEmpfangen += Disto_WinkelEmpfangen;
