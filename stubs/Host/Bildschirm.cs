@@ -211,6 +211,7 @@ namespace Host
             switch (r.Liste)
             {
                 case ListView lv: lv.NotifyRowTapped(r.Index, r.Zelle); break;
+                case CarouselView cv: cv.Position = r.Index; cv.CurrentItem = r.Item; break;
                 case SelectableItemsView sv when sv.SelectionMode == SelectionMode.Multiple:
                     if (!sv.SelectedItems.Remove(r.Item)) sv.SelectedItems.Add(r.Item);
                     break;
@@ -370,6 +371,7 @@ namespace Host
             _zeilenWurzeln.Clear();
             var seite = ObersteSeite();
             if (seite == null) { sb.AppendLine("(keine Seite)"); return; }
+            foreach (var cv in seite.Descendants().OfType<CarouselView>()) Karussell(cv);
             var modal = Application.Current.MainPage.Navigation.ModalStack.Count > 0 ? " (modal)" : "";
             sb.AppendLine($"=== {seite.Title}{modal} ===");
             if (Application.Current.MainPage is Shell { FlyoutIsPresented: true } shell)
@@ -382,6 +384,15 @@ namespace Host
             if (_popup != null) { sb.AppendLine("--- Popup ---"); Durchlaufen((Element)_popup, sb, 0, true); return; }
             foreach (var ti in seite.ToolbarItems) Hinzufügen(sb, 0, ti, "Werkzeug", Text(ti) + (ti.IsEnabled ? "" : " (aus)"));
             Durchlaufen(seite, sb, 0);
+        }
+
+        /// <summary>A carousel's renderer part: it shows an item as CurrentItem, the one at Position (after a removal the one now there).</summary>
+        static void Karussell(CarouselView cv)
+        {
+            var items = cv.ItemsSource?.Cast<object>().ToList() ?? new();
+            if (cv.CurrentItem == null ? items.Count == 0 : items.Contains(cv.CurrentItem)) return;
+            cv.Position = Math.Max(0, Math.Min(cv.Position, items.Count - 1));
+            cv.CurrentItem = items.Count == 0 ? null : items[cv.Position];
         }
 
         View Kopf(Shell s) => s.FlyoutHeader as View ?? _kopf.GetValue(s, _ =>

@@ -70,7 +70,7 @@ namespace Host
             public Task<string> GetSpracheZuText(string hinweis) => _schirm.Frage($"SPRACHE: {hinweis}\n  gesprochener Text (Enter = abbrechen)");
         }
 
-        /// <summary>The camera app: each photo is an image file the user names; they are found again by their time.</summary>
+        /// <summary>The camera app: each photo is a copy of an image file the user names (the app deletes what it collects); found again by their time.</summary>
         sealed class KameraApp : iKameraOS
         {
             readonly Bildschirm _schirm;
@@ -80,7 +80,8 @@ namespace Host
             public async Task<bool> StartekameraFunktion()
             {
                 var pfad = await _schirm.Frage("KAMERA-APP: Pfad der Bilddatei, die das Foto ist (Enter = keins); danach zurück zur App mit 'resume'");
-                if (File.Exists(pfad)) lock (_fotos) _fotos.Add((Path.GetFullPath(pfad), DateTime.Now));
+                var foto = Path.Combine(FileSystem.CacheDirectory, $"KAMERA_{DateTime.Now:yyyyMMdd_HHmmss_fff}{Path.GetExtension(pfad)}");
+                if (File.Exists(pfad)) lock (_fotos) { File.Copy(pfad, foto); _fotos.Add((foto, DateTime.Now)); }
                 else if (!string.IsNullOrEmpty(pfad)) _schirm.Melden("Keine Datei: " + pfad);
                 return true;
             }

@@ -42,6 +42,9 @@ namespace GEOWertWF.Foto
         public async Task TakePhotoAsync(Guid Herkunft)
         {
             Logger.TraceStart("TakePhotoAsync");
+            // Again for each project: this instance outlives the project it was made for, and an
+            // older project file may have no folder.
+            ErstelleFotomappe();
 
             // A preference chooses between the app's own camera function and the older
             // single-photo capture; the new one is the default.

@@ -26,6 +26,7 @@ namespace GEOWertWF.Foto
         private Fotodokumentation fotodokumentation;
 
         private GsFloatingActionButtonExtended btnNeuesFoto;
+        private bool kameraBeimÖffnen;
 
         /// <summary>
         /// Identifies the calculation whose photos are shown; an empty Guid is rejected in the
@@ -200,9 +201,11 @@ namespace GEOWertWF.Foto
             fotodokumentation.lstMappen[0].lstFotos.CollectionChanged -= LstFotos_CollectionChanged;
             fotodokumentation.lstMappen[0].lstFotos.CollectionChanged += LstFotos_CollectionChanged;
 
-            // With no photos, the camera opens immediately, as described for opening the gallery.
-            if (lstFotos.Count() == 0)
+            // With no photos, the camera opens immediately, as described for opening the gallery;
+            // only on opening, not each time a progress page or the camera returns to it.
+            if (!kameraBeimÖffnen && lstFotos.Count() == 0)
             {
+                kameraBeimÖffnen = true;
                 await Kamera.Current.Value.TakePhotoAsync(Herkunft);
             }
         }

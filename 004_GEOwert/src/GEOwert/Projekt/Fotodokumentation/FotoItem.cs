@@ -10,9 +10,10 @@ namespace GEOwert.Projekt.Fotodokumentation
     public class FotoItem
     {
         /// <summary>
-        /// Origin of photos that belong to the project itself rather than to a room.
+        /// Origin of photos that belong to the project itself rather than to a room; not empty,
+        /// since the gallery rejects Guid.Empty as an origin.
         /// </summary>
-        public static readonly Guid GuidProjektFoto = Guid.Empty;
+        public static readonly Guid GuidProjektFoto = new Guid("00000000-0000-0000-0000-000000000001");
 
         public FotoItem()
         {

@@ -22,7 +22,15 @@ namespace GEOwert.Projekt.Fotodokumentation
         /// </summary>
         public Fotomappe()
         {
-            lstFotos.CollectionChanged += (s, e) => Datei.SetDirty();
+            lstFotos.CollectionChanged += (s, e) =>
+            {
+                Datei.SetDirty();
+                // The room's photo count (and the floor and building totals on it) follows.
+                foreach (var liste in new[] { e.NewItems, e.OldItems })
+                    if (liste != null)
+                        foreach (FotoItem foto in liste)
+                            FindeRaum(foto.BerechnungsId)?.RaisePropertyChanged("AnzahlFotos");
+            };
         }
 
         public string Bezeichnung { get; set; } = "";
@@ -42,12 +50,17 @@ namespace GEOwert.Projekt.Fotodokumentation
             int nummer = lstFotos.Count(x => x.BerechnungsId == herkunft) + 1;
             if (herkunft == FotoItem.GuidProjektFoto)
                 return $"Projekt_{nummer}";
-            var raum = Datei.Instanz?.Information.Flurstuecke.lstBewertungsteilbereiche
+            var raum = FindeRaum(herkunft);
+            return raum != null ? raum.FotoBezeichnung(nummer) : $"Foto_{nummer}";
+        }
+
+        private static Gebaude.Flaechenberechnung.Berechnung FindeRaum(Guid herkunft)
+        {
+            return Datei.Instanz?.Information.Flurstuecke.lstBewertungsteilbereiche
                 .SelectMany(x => x.Gebaeude.lstGebaeude)
                 .SelectMany(x => x.BerechnungWohnfläche.Projekte)
                 .SelectMany(x => x.Berechnungen)
                 .FirstOrDefault(x => x.ID == herkunft);
-            return raum != null ? raum.FotoBezeichnung(nummer) : $"Foto_{nummer}";
         }
     }
 }
