@@ -2,6 +2,10 @@ using System.Text.RegularExpressions;
 using Host;
 using Xunit;
 
+// The app's model keeps the open project in one global (GEOwert.Projekt.Datei.Instanz, e.g. photo names and counts
+// read it); model tests that make a Datei would replace it under a running app test.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace GEOWertWF.Tests
 {
     /// <summary>Tests that run the app as the host starts it; the app's singletons allow one app a process.</summary>
