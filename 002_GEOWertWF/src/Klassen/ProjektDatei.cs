@@ -227,6 +227,10 @@ namespace GEOWertWF.Klassen
                     // Needs both _Projekt and _dbFotomappe, so it must run after both are set.
                     this.DbUpdate();
 
+                    // The open project stays the model's Instanz when another is loaded, e.g. for
+                    // rename, export or transfer from the list (slip §2.B-18).
+                    GEOwert.Projekt.Datei.Instanz = App.Projekt?._Projekt ?? _Projekt;
+
                     
                 }
 

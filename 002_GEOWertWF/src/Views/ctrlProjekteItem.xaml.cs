@@ -282,18 +282,15 @@ namespace GEOWertWF.Views
 
 			if ((Parent != null) && (Parent.GetType() == typeof(DXCollectionView)))
 			{
-				var items = new ObservableCollection<ProjektDatei>();
+				// The page's own list is refilled from ProjektManager so that the renamed project
+				// shows its new name; a new collection in its place would leave the page deleting
+				// and adding in a list no longer shown (IndexOf -1 throws on the next delete).
+				var items = (ObservableCollection<ProjektDatei>)((DXCollectionView)Parent).ItemsSource;
+				items.Clear();
 				foreach (var item in ProjektManager.Current.GetProjekte())
 				{
 					items.Add(item);
 				}
-
-				var collection = ((DXCollectionView)Parent);
-				// Setting ItemsSource to null first forces the view to rebind, even though a new
-				// collection is assigned right after. The new list is built from ProjektManager so
-				// that the renamed project shows its new name.
-				collection.ItemsSource = null;
-				collection.ItemsSource = items;
 			}
 		}
 

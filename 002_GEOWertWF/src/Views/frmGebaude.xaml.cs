@@ -159,6 +159,8 @@ public partial class frmGebaude : ContentPageAutoSave
         {
             _GebaeudeItem.BerechnungWohnfläche.Projekte.Remove(ol);
             App.Projekt.Projekt.DateiDirty();
+            // Count, total and the building's living area follow the removal.
+            OnAppearing();
         }
     }
 

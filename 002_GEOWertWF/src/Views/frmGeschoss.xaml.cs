@@ -230,6 +230,7 @@ namespace GEOWertWF.Views
                 // object after it leaves the list.
                 App.Projekt.Projekt.Information.Fotodokumentation.löscheAlleFotosFürRaum(Berechnung.Bezeichnung);
                 App.Projekt.Projekt.DateiDirty();
+                letztesItemAnzeigen();
 
             }
         }

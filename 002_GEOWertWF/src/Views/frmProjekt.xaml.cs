@@ -33,6 +33,8 @@ public partial class frmProjekt : ContentPageAutoSave
     {
         InitializeComponent();
         Sortieren = new clsSortierung();
+        // The model reads and marks the open project through Datei.Instanz.
+        GEOwert.Projekt.Datei.Instanz = App.Projekt.Projekt;
 
         // The buildings of the first valuation subarea, where new buildings are added too.
         GEOwert.Projekt.Gebaude.Gebaude gebaeude = App.Projekt.Projekt.Information.Flurstuecke.lstBewertungsteilbereiche[0].Gebaeude;

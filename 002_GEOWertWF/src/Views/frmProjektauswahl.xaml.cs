@@ -78,9 +78,9 @@ namespace GEOWertWF.Views
 
         private async Task ProjekteLöschen()
         {
-            // Selects projects last edited at least 30 days ago, measured from the current local
-            // time.
-            List<ProjektDatei> ps = lstAlleProjekte.Where(x => x.BearbeitetAmDatum <= DateTime.Now.AddDays(-30)).ToList();
+            // Selects projects last edited at least 30 days ago; BearbeitetAmDatum is UTC, so it is
+            // measured from the current UTC time.
+            List<ProjektDatei> ps = lstAlleProjekte.Where(x => x.BearbeitetAmDatum <= DateTime.UtcNow.AddDays(-30)).ToList();
 
             if (ps.Any())
             {
@@ -148,6 +148,10 @@ namespace GEOWertWF.Views
                 lstAlleProjekte.Remove(lstAlleProjekte[lstAlleProjekte.IndexOf(projektDatei)]);
                 lstProjekte.ItemsSource = lstAlleProjekte;
             });
+
+            // The open project is let go too, else OnSleep writes the deleted project back.
+            if (App.Projekt?.WertxDateiPfad == projektDatei.WertxDateiPfad)
+                App.Projekt = null;
 
             if (System.IO.File.Exists(projektDatei.WertxDateiPfad))
             {
