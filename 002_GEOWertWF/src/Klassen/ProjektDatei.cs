@@ -149,6 +149,13 @@ namespace GEOWertWF.Klassen
                         await Xamarin.Forms.Shell.Current.DisplayAlert("Projektname existiert", meldung, "OK");
                     }
                 }
+                // The open project is let go, else OnSleep writes it back under the old name.
+                if (App.Projekt?.WertxDateiPfad == WertxDateiPfad)
+                {
+                    App.Projekt.Schließen();
+                    App.Projekt = null;
+                }
+
                 // Projekt-Datei umbenennen
 
                 File.Move(WertxDateiPfad, neuerDateinamePfad);
