@@ -1,4 +1,6 @@
+using System.Collections.ObjectModel;
 using System.Diagnostics;
+using GEOwert.Projekt.Gebaude;
 using GEOwert.Projekt;
 using Xunit;
 
@@ -171,5 +173,103 @@ namespace GEOWertWF.Tests
         }
 
         #endregion
+    }
+    [Collection("App")]
+    public class ProjektseitenTests
+    {
+        private readonly AppSitzung _app;
+        public ProjektseitenTests(AppSitzung app) => _app = app;
+
+        private static int Zeile(string bild, string text) => ProjektlisteTests.Zeile(bild, text);
+        private static ObservableCollection<GebaudeItem> Gebäude => App.Projekt.Projekt.Information.Flurstuecke.lstBewertungsteilbereiche[0].Gebaeude.lstGebaeude;
+
+        [Fact]
+        public void J7_Projektseite_Gebäude_mit_Fläche_anlegen_öffnen_sortieren_löschen()
+        {
+            _app.NeuesProjekt("J7 Haus");
+            Assert.Contains("\"Wohnhaus\" (Bezeichnung)", _app.Eingabe("tap #{Neues Gebäude}", "Wohnhaus"));
+            string bild = _app.Eingabe("back", "tap #{Neues Gebäude}", "Garage", "tap #{Neues Geschoss}", "EG",
+                "tap #{Neuer Raum}", "Stellplatz 6 mal 3", "back", "back");
+            Assert.Contains("Gesamtfläche 18,00 m²", bild);
+            Assert.Contains("2 Einträge", bild);
+            Assert.Contains("Werkzeug: Symbol kamera_hell Foto aufnehmen", bild);
+
+            bild = _app.Eingabe("tap #{Sortieren}");
+            bild = _app.Eingabe($"drag {Zeile(bild, "Garage")} {Zeile(bild, "Wohnhaus")}", "tap #{Sortierung speichern}");
+            Assert.True(bild.IndexOf("Garage") < bild.IndexOf("Wohnhaus"), bild);
+            Assert.Equal(new[] { true, false }, Gebäude.Select(g => g.Hauptgebaude));
+
+            bild = _app.Eingabe($"hold {Zeile(bild, "Wohnhaus")}");
+            Assert.Contains("Gebäude 'Wohnhaus' löschen?", bild);
+            bild = _app.Eingabe("1");
+            Assert.Contains("1 Eintrag", bild);
+            Assert.DoesNotContain("Wohnhaus", bild);
+            Assert.Contains("\"Garage\" (Bezeichnung)", _app.Eingabe($"tap {Zeile(bild, "Garage")}"));
+        }
+
+        [Fact]
+        public void J8_Erläuterungen_zum_Gutachten_und_zum_Gebäude_bleiben_nach_Speichern_und_Öffnen()
+        {
+            _app.NeuesProjekt("J8 Haus");
+            _app.Eingabe("tap #{Erläuterung zum Gutachten}", "type #{(Überschrift)} Lage", "type #{(Text)} Ruhige Wohnlage", "back",
+                "tap #{Neues Gebäude}", "Wohnhaus", "tap #{Erläuterung zum Gebäude}", "type #{(Überschrift)} Bauweise", "type #{(Text)} Massivbau");
+            string bild = _app.Projektliste();
+            bild = _app.Eingabe($"tap {Zeile(bild, "J8 Haus")}", "tap #{Öffnen}", "tap #{Erläuterung zum Gutachten}");
+            Assert.Contains("=== Erläuterung zum Gutachten ===", bild);
+            Assert.Contains("\"Lage\" (Überschrift)", bild);
+            Assert.Contains("\"Ruhige Wohnlage\" (Text)", bild);
+            bild = _app.Eingabe("back");
+            bild = _app.Eingabe($"tap {Zeile(bild, "Wohnhaus")}", "tap #{Erläuterung zum Gebäude}");
+            Assert.Contains("\"Bauweise\" (Überschrift)", bild);
+            Assert.Contains("\"Massivbau\" (Text)", bild);
+        }
+
+        [Fact]
+        public void J9_Gebäudeseite_Name_getippt_und_gesprochen_Geschosse_mit_Fläche_anlegen_sortieren_löschen_öffnen()
+        {
+            _app.NeuesProjekt("J9 Haus");
+            Assert.Contains("\"Anbau\" (Bezeichnung)", _app.Eingabe("tap #{Neues Gebäude}", "", "type #{(Bezeichnung)} Anbau"));
+            Assert.Contains("\"Altbau\" (Bezeichnung)", _app.Eingabe("tap #{spracheingabe}", "Altbau"));
+            string bild = _app.Eingabe("tap #{Neues Geschoss}", "EG", "tap #{Neuer Raum}", "Flur 2 mal 3", "back",
+                "tap #{Neues Geschoss}", "OG", "tap #{Neuer Raum}", "Bad 2 mal 2", "back");
+            Assert.Contains("Gesamtfläche 10,00 m²", bild);
+            Assert.Contains("2 Einträge", bild);
+
+            bild = _app.Eingabe("tap #{Sortieren}");
+            bild = _app.Eingabe($"drag {Zeile(bild, "Text: OG")} {Zeile(bild, "Text: EG")}", "tap #{Sortierung Speichern}");
+            Assert.True(bild.IndexOf("Text: OG") < bild.IndexOf("Text: EG"), bild);
+            bild = _app.Eingabe($"hold {Zeile(bild, "Text: EG")}", "1");
+            Assert.Contains("1 Eintrag", bild);
+            Assert.Contains("Gesamtfläche 4,00 m²", bild);
+            Assert.Contains("\"OG\" (Bezeichnung)", _app.Eingabe($"tap {Zeile(bild, "Text: OG")}"));
+        }
+
+        [Fact]
+        public void J10_Geschossseite_Raum_gesprochen_mit_Maßen_oder_Name_Fotonamen_folgen_sortieren_löschen_mit_Fotos()
+        {
+            _app.NeuesProjekt("J10 Haus");
+            string bild = _app.Eingabe("tap #{Neues Gebäude}", "Haus", "tap #{Neues Geschoss}", "EG", "tap #{Neuer Raum}", "Küche 4,5 mal 3");
+            Assert.Contains("=== Räume ===", bild);
+            Assert.Contains("Text: Küche", bild);
+            Assert.Contains("Gesamtfläche 13,50 m²", bild);
+            bild = _app.Eingabe("tap #{Neuer Raum}", "Bad");
+            Assert.Contains("\"Bad\" (Bezeichnung)", bild);
+            bild = _app.Eingabe("tap #{Foto aufnehmen}", ProjektlisteTests.Foto(), "resume", "back", "type #{(Bezeichnung)} Erdgeschoss");
+            var fotos = App.Projekt.Projekt.Information.Fotodokumentation.lstMappen[0].lstFotos;
+            Assert.Equal("Bad_Erdgeschoss_1", Assert.Single(fotos).Bezeichnung);
+            bild = _app.Eingabe("tap #{spracheingabe}", "Keller");
+            Assert.Equal("Bad_Keller_1", Assert.Single(fotos).Bezeichnung);
+            Assert.Contains("2 Räume", bild);
+
+            bild = _app.Eingabe("tap #{Sortieren}");
+            bild = _app.Eingabe($"drag {Zeile(bild, "Text: Bad")} {Zeile(bild, "Text: Küche")}", "tap #{Sortierung Speichern}");
+            Assert.True(bild.IndexOf("Text: Bad") < bild.IndexOf("Text: Küche"), bild);
+            bild = _app.Eingabe($"hold {Zeile(bild, "Text: Bad")}");
+            Assert.Contains("Raum 'Bad' löschen?", bild);
+            bild = _app.Eingabe("1");
+            Assert.Contains("1 Raum", bild);
+            Assert.Empty(fotos);
+            Assert.Contains("\"Küche\" (Bezeichnung)", _app.Eingabe($"tap {Zeile(bild, "Text: Küche")}"));
+        }
     }
 }
