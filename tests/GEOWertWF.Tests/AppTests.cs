@@ -74,7 +74,7 @@ namespace GEOWertWF.Tests
         {
             _app.NeuesProjekt("J5 belegt");
             _app.NeuesProjekt("J5 Haus");
-            Assert.Contains("Fotos", _app.Eingabe("tap #{Foto aufnehmen}", Foto(), "resume"));
+            Assert.Contains("Werkzeug: Symbol gallerie_hell", _app.Eingabe("tap #{Foto aufnehmen}", Foto(), "resume"));
             string bild = _app.Projektliste();
             bild = _app.Eingabe($"tap {Nr(bild, "J5 Haus", "punkte_vertikal")}", "tap #{Projekt umbenennen}", "J5 belegt");
             Assert.Contains("Ein Projekt mit diesem Namen existiert bereits.", bild);
