@@ -149,6 +149,13 @@ namespace GEOWertWF.Klassen
                         await Xamarin.Forms.Shell.Current.DisplayAlert("Projektname existiert", meldung, "OK");
                     }
                 }
+                // The open project is let go, else OnSleep writes it back under the old name.
+                if (App.Projekt?.WertxDateiPfad == WertxDateiPfad)
+                {
+                    App.Projekt.Schließen();
+                    App.Projekt = null;
+                }
+
                 // Projekt-Datei umbenennen
 
                 File.Move(WertxDateiPfad, neuerDateinamePfad);
@@ -226,6 +233,10 @@ namespace GEOWertWF.Klassen
 
                     // Needs both _Projekt and _dbFotomappe, so it must run after both are set.
                     this.DbUpdate();
+
+                    // The open project stays the model's Instanz when another is loaded, e.g. for
+                    // rename, export or transfer from the list (slip §2.B-18).
+                    GEOwert.Projekt.Datei.Instanz = App.Projekt?._Projekt ?? _Projekt;
 
                     
                 }
