@@ -78,7 +78,7 @@ namespace GEOWertWF
 
         public static void TrackError(Exception exception, string message) { }
 
-        protected override void OnStart()
+        protected override async void OnStart()
         {
             // Handle when your app starts
             IsInForeground = true;
@@ -87,7 +87,11 @@ namespace GEOWertWF
 
             if (!string.IsNullOrEmpty(_auftragsnummer))
             {
-                frmProjektauswahl.Current.NeuesProjekt(_auftragsnummer);
+                // The shell may build the project selection page only after OnStart; wait for it as
+                // the link handler does.
+                for (int attempts = 0; frmProjektauswahl.Current == null && attempts < 20; attempts++)
+                    await Task.Delay(100);
+                frmProjektauswahl.Current?.NeuesProjekt(_auftragsnummer);
                 // Cleared so that a later OnStart does not open the same order again.
                 _auftragsnummer = string.Empty;
             }
