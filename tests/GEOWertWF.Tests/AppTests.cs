@@ -270,6 +270,7 @@ namespace GEOWertWF.Tests
             Assert.Contains("1 Raum", bild);
             Assert.Empty(fotos);
             Assert.Contains("\"Küche\" (Bezeichnung)", _app.Eingabe($"tap {Zeile(bild, "Text: Küche")}"));
+            Assert.Contains("Text: 0x", _app.Eingabe("back", "back"));
         }
     }
 }

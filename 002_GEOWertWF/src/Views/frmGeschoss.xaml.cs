@@ -225,10 +225,10 @@ namespace GEOWertWF.Views
             var Antwort = await DisplayAlert(string.Empty, $"Raum '{Berechnung.Bezeichnung}' löschen?", "Ja, endgültig löschen", "Nein");
             if (Antwort)
             {
-                ((Geschoss)BindingContext).Berechnungen.Remove(Berechnung);
-                // Photos are matched to the room by its name, so the name is read from the removed
-                // object after it leaves the list.
+                // Photos are matched to the room by its name; they go first, while the room is still
+                // in the list, so the photo counts of floor and building follow.
                 App.Projekt.Projekt.Information.Fotodokumentation.löscheAlleFotosFürRaum(Berechnung.Bezeichnung);
+                ((Geschoss)BindingContext).Berechnungen.Remove(Berechnung);
                 App.Projekt.Projekt.DateiDirty();
                 letztesItemAnzeigen();
 
