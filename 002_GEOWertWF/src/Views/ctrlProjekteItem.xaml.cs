@@ -316,7 +316,7 @@ namespace GEOWertWF.Views
 			stack.IsVisible = true;
 
             // damit das Control im Viewbereich bleibt, rückgängig z.B. sorgt bei letzten Projekt in der Liste dafür daß es nicht im unsichtberaen Bereich angezeigt wird
-            if ( (Parent != null) && (Parent.GetType() == typeof(CollectionView))  )
+            if ( (Parent != null) && (Parent.GetType() == typeof(DXCollectionView))  )
             {
                 var _items = (Parent as DXCollectionView).ItemsSource as ObservableCollection<ProjektDatei>;
                 var index = (Parent as DXCollectionView).GetItemHandle(_items.IndexOf(BindingContext as ProjektDatei));
