@@ -356,9 +356,8 @@ namespace GEOmobileLT.Controls
 
         void Btn_Clicked(object sender, EventArgs e)
         {
-            // SetResult throws if the task already has a result, so a second click before Close
-            // takes effect is not absorbed here.
-            TaskCompletionSource.SetResult((GsActionSheetItem)((GsMobileButton)sender).Tag);
+            // A second click before Close takes effect is absorbed: the first choice stands.
+            TaskCompletionSource.TrySetResult((GsActionSheetItem)((GsMobileButton)sender).Tag);
             Close();
         }
     }
