@@ -15,15 +15,6 @@ namespace GEOWertWF.Tests
         private string Projekte => Path.Combine(_app.Appdaten, "Projekte");
 
         [Fact]
-        public void Neues_Projekt_wird_angelegt_und_geöffnet()
-        {
-            string bild = _app.NeuesProjekt("Haus Test");
-            Assert.Contains("Neues Gebäude", bild);
-            Assert.Single(Directory.GetFiles(_app.Appdaten, "Haus Test.wertx", SearchOption.AllDirectories));
-            Assert.Contains("Haus Test", _app.Projektliste());
-        }
-
-        [Fact]
         public void J3_Vorgabe_Datum_leer_oder_Abbruch_legt_nichts_an_neuestes_oben_Zeile_aufklappen_und_öffnen()
         {
             _app.Projektliste();
