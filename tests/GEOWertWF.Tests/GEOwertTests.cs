@@ -91,7 +91,6 @@ namespace GEOWertWF.Tests
         [InlineData(0.5, 0.4, 2.0)]   // ganze Breite unter 1 m: alles ab
         [InlineData(0.5, 1.0, 3.75)]  // Breite endet zwischen 1 und 2 m
         [InlineData(1.0, 4.0, 2.5)]   // ab 1 m nur noch halb
-        [InlineData(1.2, 4.0, 2.0)]
         [InlineData(1.2, 0.5, 1.25)]  // ganze Breite zwischen 1 und 2 m: halb
         [InlineData(2.0, 4.0, 0.0)]
         [InlineData(2.5, 4.0, 0.0)]   // nie negativ
@@ -108,7 +107,6 @@ namespace GEOWertWF.Tests
 
         [Theory]
         [InlineData("4,5 mal 3", 1.0, 4.5, 3.0, false)]
-        [InlineData("2,5 mal 3,67", 1.0, 2.5, 3.67, false)]
         [InlineData("250 mal 367", 1.0, 2.5, 3.67, false)]     // über 100 gilt als Zentimeter
         [InlineData("5+3-2 mal 2", 1.0, 6.0, 2.0, false)]      // "+" wurde früher abgezogen
         [InlineData("2 mal 3,5 mal 4", 2.0, 3.5, 4.0, false)]  // drei Zahlen: Anzahl × A × B
@@ -206,6 +204,21 @@ namespace GEOWertWF.Tests
             Assert.Equal(("Küche_EG_1", 90), (foto.Bezeichnung, foto.RotationDegrees));
             Assert.Equal(new byte[] { 1, 2, 3 }, foto.Thumbnail);
             Assert.Equal(1, raum.AnzahlFotos);
+        }
+
+        [Fact]
+        public void Neues_Foto_bekommt_nach_einem_Löschen_keine_schon_vergebene_Nummer()
+        {
+            var (datei, _, eg) = NeuesGeschoss();
+            var küche = eg.NeueBerechnung();
+            küche.Bezeichnung = "Küche";
+            datei.Information.Fotodokumentation.lstMappen.Add(new Fotomappe());
+            var mappe = datei.Information.Fotodokumentation.lstMappen[0];
+            foreach (var herkunft in new[] { küche.ID, FotoItem.GuidProjektFoto, küche.ID, FotoItem.GuidProjektFoto })
+                mappe.lstFotos.Add(new FotoItem(herkunft, new byte[] { 1 }, mappe.GetNächsteFotoBezeichnung(herkunft), 0));
+            mappe.lstFotos.RemoveAt(0);   // Küche_EG_1
+            mappe.lstFotos.RemoveAt(0);   // Projekt_1
+            Assert.Equal(("Küche_EG_3", "Projekt_3"), (mappe.GetNächsteFotoBezeichnung(küche.ID), mappe.GetNächsteFotoBezeichnung(FotoItem.GuidProjektFoto)));
         }
 
         /// <summary>

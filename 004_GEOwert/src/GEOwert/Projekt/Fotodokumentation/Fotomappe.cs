@@ -42,12 +42,15 @@ namespace GEOwert.Projekt.Fotodokumentation
         public int Rastergröße { get; set; }
 
         /// <summary>
-        /// Name for the next photo of this origin: for a room "Room_Floor_n", for the project
-        /// "Projekt_n", else "Foto_n"; n counts the photos of that origin in this folder.
+        /// Name for the next photo of this origin: for a room its name, its floor's name and a number,
+        /// e.g. "Küche_EG_3", for the project "Projekt_3", else "Foto_3". The number follows the highest
+        /// one that the photos of that origin in this folder end with, so it does not repeat after a delete.
         /// </summary>
         public string GetNächsteFotoBezeichnung(Guid herkunft)
         {
-            int nummer = lstFotos.Count(x => x.BerechnungsId == herkunft) + 1;
+            int nummer = lstFotos.Where(x => x.BerechnungsId == herkunft)
+                .Select(x => int.TryParse(x.Bezeichnung?.Substring(x.Bezeichnung.LastIndexOf('_') + 1), out int n) ? n : 0)
+                .DefaultIfEmpty().Max() + 1;
             if (herkunft == FotoItem.GuidProjektFoto)
                 return $"Projekt_{nummer}";
             var raum = FindeRaum(herkunft);

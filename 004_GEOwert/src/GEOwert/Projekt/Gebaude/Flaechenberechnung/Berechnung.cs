@@ -28,8 +28,7 @@ namespace GEOwert.Projekt.Gebaude.Flaechenberechnung
     public enum eArtDerFlaechenNutzung
     {
         Wohnfläche,
-        Nutzfläche,
-        Sonstige
+        Nutzfläche
     }
 
     /// <summary>
@@ -158,7 +157,7 @@ namespace GEOwert.Projekt.Gebaude.Flaechenberechnung
         }
 
         /// <summary>
-        /// Names the room's photos after the room: "Room_Floor_1", "Room_Floor_2", … so that they
+        /// Names the room's photos after the room and its floor: "Küche_EG_1", "Küche_EG_2", … so that they
         /// follow a renamed room or floor.
         /// </summary>
         public void FotobezeichnungenAngleichen()
