@@ -3,50 +3,34 @@ using Xamarin.Forms;
 namespace IXRITRA.XF.Controls
 {
     /// <summary>
-    /// Vergrößert den Inhalt mit zwei Fingern (Scale 1 - 4) um den Mittelpunkt der Geste.
+    /// Vergrößert den Inhalt mit zwei Fingern (1- bis 4-fach) um den Punkt unter den Fingern.
     /// </summary>
     public class GsPinchToZoom : ContentView
     {
-        private double startScale = 1;
-        private double xOffset;
-        private double yOffset;
-
         public GsPinchToZoom()
         {
-            var pinch = new PinchGestureRecognizer();
-            pinch.PinchUpdated += OnPinchUpdated;
-            GestureRecognizers.Add(pinch);
+            PinchGestureRecognizer zweiFinger = new PinchGestureRecognizer();
+            zweiFinger.PinchUpdated += ZweiFinger_PinchUpdated;
+            GestureRecognizers.Add(zweiFinger);
         }
 
-        private void OnPinchUpdated(object sender, PinchGestureUpdatedEventArgs e)
+        private void ZweiFinger_PinchUpdated(object sender, PinchGestureUpdatedEventArgs e)
         {
-            switch (e.Status)
-            {
-                case GestureStatus.Started:
-                    startScale = Content.Scale;
-                    Content.AnchorX = 0;
-                    Content.AnchorY = 0;
-                    break;
+            if (e.Status != GestureStatus.Running)
+                return;
 
-                case GestureStatus.Running:
-                    double scale = Math.Clamp(startScale * e.Scale, 1, 4);
-                    // Der Punkt unter den Fingern bleibt an seiner Stelle.
-                    double renderedX = Content.X + xOffset;
-                    double renderedY = Content.Y + yOffset;
-                    double originX = (e.ScaleOrigin.X * Width - renderedX) / (Content.Width * Content.Scale);
-                    double originY = (e.ScaleOrigin.Y * Height - renderedY) / (Content.Height * Content.Scale);
-                    double targetX = xOffset - (originX * Content.Width) * (scale - Content.Scale);
-                    double targetY = yOffset - (originY * Content.Height) * (scale - Content.Scale);
-                    Content.TranslationX = Math.Clamp(targetX, -Content.Width * (scale - 1), 0);
-                    Content.TranslationY = Math.Clamp(targetY, -Content.Height * (scale - 1), 0);
-                    Content.Scale = scale;
-                    break;
+            // e.Scale ist die Änderung seit der letzten Meldung.
+            double alterFaktor = Content.Scale;
+            double neuerFaktor = Math.Clamp(alterFaktor * e.Scale, 1, 4);
 
-                case GestureStatus.Completed:
-                    xOffset = Content.TranslationX;
-                    yOffset = Content.TranslationY;
-                    break;
-            }
+            // Der Punkt unter den Fingern bleibt an seiner Stelle, soweit das Bild dabei den Rahmen füllt.
+            double x = e.ScaleOrigin.X * Width;
+            double y = e.ScaleOrigin.Y * Height;
+            Content.AnchorX = 0;
+            Content.AnchorY = 0;
+            Content.TranslationX = Math.Clamp(x - (x - Content.TranslationX) * neuerFaktor / alterFaktor, Content.Width * (1 - neuerFaktor), 0);
+            Content.TranslationY = Math.Clamp(y - (y - Content.TranslationY) * neuerFaktor / alterFaktor, Content.Height * (1 - neuerFaktor), 0);
+            Content.Scale = neuerFaktor;
         }
     }
 }
