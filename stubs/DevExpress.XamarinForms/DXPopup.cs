@@ -3,7 +3,7 @@ using Xamarin.Forms;
 
 namespace DevExpress.XamarinForms.Popup
 {
-    public enum PopupVerticalAlignment { Top, Center, Bottom, Stretch }
+    public enum PopupVerticalAlignment { Center, Bottom }
 
     public class DXPopup : ContentView
     {

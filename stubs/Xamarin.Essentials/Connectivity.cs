@@ -3,7 +3,7 @@ using System.Net.NetworkInformation;
 
 namespace Xamarin.Essentials
 {
-    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+    public enum NetworkAccess { None, Internet }
 
     public static class Connectivity
     {

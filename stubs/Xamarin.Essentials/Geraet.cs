@@ -31,7 +31,7 @@ namespace Xamarin.Essentials
         public static void Vibrate(double duration) => Console.WriteLine($"(vibriert {duration} ms)");
     }
 
-    public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
+    public enum PermissionStatus { Granted }
 
     public static class Permissions
     {

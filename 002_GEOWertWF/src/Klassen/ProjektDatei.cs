@@ -235,7 +235,7 @@ namespace GEOWertWF.Klassen
                     this.DbUpdate();
 
                     // The open project stays the model's Instanz when another is loaded, e.g. for
-                    // rename, export or transfer from the list (slip §2.B-18).
+                    // rename, export or transfer from the list.
                     GEOwert.Projekt.Datei.Instanz = App.Projekt?._Projekt ?? _Projekt;
 
                     

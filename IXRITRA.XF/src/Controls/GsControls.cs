@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace IXRITRA.XF.Controls
 {
     /// <summary>Schriften der Steuerelemente</summary>
-    public enum eFont { StandardSchrift, StandardSchriftMedium, ControlSchriftPower }
+    public enum eFont { StandardSchrift, ControlSchriftPower }
 
     /// <summary>
     /// Schriften aller Gs-Steuerelemente; die Anwendung setzt sie vor dem Erstellen der ersten Seite.

@@ -6,9 +6,9 @@ namespace IXRITRA.XF.Funktionen
 {
     public static class Kamera
     {
-        public enum eAuflösung { Niedrig, Mittel, Hoch, Original }
+        public enum eAuflösung { Niedrig, Mittel, Hoch }
 
-        public enum eJpgQualität { Niedrig, Mittel, Hoch }
+        public enum eJpgQualität { Niedrig, Mittel }
 
         /// <summary>
         /// Fotos mit dem Standort versehen; die Anwendung schaltet es ab, FotoAufnehmenAsync setzt keinen Standort.
@@ -27,8 +27,8 @@ namespace IXRITRA.XF.Funktionen
             if (foto == null)
                 return null;
 
-            int maxKante = auflösung switch { eAuflösung.Niedrig => 1024, eAuflösung.Mittel => 1920, eAuflösung.Hoch => 3264, _ => int.MaxValue };
-            int jpgQualität = qualität switch { eJpgQualität.Niedrig => 60, eJpgQualität.Mittel => 80, _ => 95 };
+            int maxKante = auflösung switch { eAuflösung.Niedrig => 1024, eAuflösung.Mittel => 1920, _ => 3264 };
+            int jpgQualität = qualität switch { eJpgQualität.Niedrig => 60, _ => 80 };
 
             // Die Drehung bleibt als EXIF-Orientierung erhalten (Drehung 0).
             byte[] bild = Bildbearbeitung.ResizeImage(await File.ReadAllBytesAsync(foto.FullPath), jpgQualität, maxKante, 0);

@@ -4,11 +4,11 @@ using Xamarin.Forms;
 
 namespace GEOWertWF.Kamera2.Views
 {
-    public enum CameraOptions { Default, Back, Front, External, WideCamera }
+    public enum CameraOptions { Default, Back, Front, WideCamera }
 
     public enum CameraCaptureMode { Default, Photo, Video }
 
-    public enum CameraFlashMode { Off, On, Auto, Torch }
+    public enum CameraFlashMode { Off, On }
 
     public class MediaCapturedEventArgs : EventArgs
     {

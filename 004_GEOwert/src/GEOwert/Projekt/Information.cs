@@ -30,9 +30,7 @@ namespace GEOwert.Projekt
 
         public enum eArtDerBerechnung
         {
-            Vergleichswertverfahren,
-            Sachwertverfahren,
-            Ertragswertverfahren
+            Vergleichswertverfahren
         }
 
         #endregion

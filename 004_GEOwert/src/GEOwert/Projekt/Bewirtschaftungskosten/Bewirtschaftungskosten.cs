@@ -11,8 +11,7 @@ namespace GEOwert.Projekt.Bewirtschaftungskosten
     {
         public enum eArtDerRohertragsErmittlung
         {
-            EinzelGebaude,
-            Bewertungsteilbereich
+            EinzelGebaude
         }
 
         [XmlIgnore]

@@ -11,8 +11,7 @@ namespace GEOwert.Projekt.Berechnungen.Taschenrechner
         public enum eMietanpassungBerechnungsArt
         {
             Faktor,
-            Prozent,
-            Betrag
+            Prozent
         }
 
         public Guid ID { get; set; } = Guid.NewGuid();
