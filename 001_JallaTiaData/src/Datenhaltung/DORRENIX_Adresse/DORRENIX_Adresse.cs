@@ -774,7 +774,7 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Adresse
         {
             string tmp = Adresse;
 
-            if (!tmp.StartsWith("http://"))
+            if (!tmp.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !tmp.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
                 tmp = "http://" + tmp;
             }
