@@ -896,14 +896,14 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Auftrag {
             else {
                 var pfad = System.IO.Path.Combine(DATEN.Datenpfad, NeueAuftragsnummer);
 
-                // The order of steps matters. The old .dorrenix file is deleted first because after the
-                // move and rename DORRENIXPfad points to the new name. The folder is moved, then the
-                // number is changed, and Speichern writes the file under the new name. An existing
-                // target folder makes the rename fail without any change.
+                // The order of steps matters. The folder is moved first, then the old .dorrenix file
+                // is deleted in the moved folder before the rename, because afterwards DORRENIXPfad
+                // points to the new name. The number is changed, and Speichern writes the file under
+                // the new name. An existing target folder makes the rename fail without any change.
                 if (!Directory.Exists(pfad)) {
-                    File.Delete(DORRENIXPfad); // Alt-DORRENIX-Datei löschen
                     var Auftragsordner = System.IO.Path.GetDirectoryName(DORRENIXPfad); // Pfad holen
                     Directory.Move(Auftragsordner, pfad); // Auftrag umbenennen (Pfad)
+                    File.Delete(System.IO.Path.Combine(pfad, AuftragsnummerIntern + ".dorrenix")); // Alt-DORRENIX-Datei löschen
                     AuftragsnummerIntern = NeueAuftragsnummer; // Auftragsnummer umbenennen
                     Speichern(); // Neu-DORRENIX-Datei speichern
                     return true;
