@@ -117,11 +117,11 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Auftrag
         {
             get
             {
-                // Zeile0 and Zeile2 must not be null here, because ToLower would throw.
+                // Zeile2 must not be null here, because ToLower would throw.
                 if (
-                        ("frau".Equals(Zeile0.ToLower()) == true) ||
-                        ("herr".Equals(Zeile0.ToLower()) == true) ||
-                        ("herrn".Equals(Zeile0.ToLower()) == true))
+                        ("frau".Equals(Zeile0?.ToLower()) == true) ||
+                        ("herr".Equals(Zeile0?.ToLower()) == true) ||
+                        ("herrn".Equals(Zeile0?.ToLower()) == true))
                 {
                     if (
                         ("frau".Equals(Zeile2.ToLower()) == true) ||
