@@ -64,8 +64,11 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_DokEx
                         Ordner = Ordner.Remove(Ordner.Length - 1, 1);
                     }
                     Ordner = Path.GetDirectoryName(Ordner);
-                    res.Insert(0, new DORRENIX_DokEx(Ordner));
-                    res[0].Name = "...";
+                    if (Ordner != null)
+                    {
+                        res.Insert(0, new DORRENIX_DokEx(Ordner));
+                        res[0].Name = "...";
+                    }
                 }
 
                 // Any IO error, such as a missing or inaccessible folder, yields an empty list
