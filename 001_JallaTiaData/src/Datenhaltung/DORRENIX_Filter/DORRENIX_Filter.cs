@@ -58,7 +58,7 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Filter
                 string AuftragsartenKurzbezeichnung = arr.FirstOrDefault().Trim();
                 var aufartB = DATEN.Programmparameter.Grundeinstellungen.Auftragsarten.Where(x => (x.Bezeichnung ?? "") == (AuftragsartenKurzbezeichnung ?? "")).FirstOrDefault();
 
-                // An empty token leaves aufartB null, so the caller receives null in that case.
+                // An empty token leaves aufartB null, so the "Unbekannt" entry is returned in that case.
                 if (aufartB == null)
                 {
                     // Wg. Problem in der Mittendatenbank
@@ -67,7 +67,8 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Filter
                 }
                     
 
-                return aufartB;
+                if (aufartB != null)
+                    return aufartB;
             }
             catch { }
 
@@ -79,8 +80,8 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Filter
         {
             get
             {
-                // Throws when Auftragsart is null; an empty string gives white without a lookup.
-                if (Auftragsart.Any())
+                // A null or empty Auftragsart gives white without a lookup.
+                if (!string.IsNullOrEmpty(Auftragsart))
                 {
                     var a = this.GetAuftragsart();
                     var farbe = a.FarbeMitAlphaAnpassung;
