@@ -66,8 +66,8 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Freieparameter
 
             res.Schalter = Schalter;
             // Every value is stored as its ToString text, so a bool is kept as "True"/"False" and
-            // read back through Convert.ChangeType; a null Wert throws here.
-            res.Value = Wert.ToString();
+            // read back through Convert.ChangeType; a null Wert is stored as null.
+            res.Value = Wert?.ToString();
             _tblItems.Upsert(res);
         }
 
