@@ -455,7 +455,8 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_TIM_Stundenzettel
             set
             {
                 int h = this.Stunden;
-                Int32.TryParse(value, out h);
+                if (Int32.TryParse(value, out h))
+                    this.Stunden = h;
                 base.RaisePropertyChanged("StundenInterpretiert");
             }
         }
@@ -469,7 +470,8 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_TIM_Stundenzettel
             set
             {
                 int h = this.Minuten;
-                Int32.TryParse(value, out h);
+                if (Int32.TryParse(value, out h))
+                    this.Minuten = h;
                 base.RaisePropertyChanged("MinutenInterpretiert");
             }
         }        
@@ -526,6 +528,10 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_TIM_Stundenzettel
                 if (decimal.TryParse(value, out w) == false)
                 {
                     this.Wert = decimal.Zero;
+                }
+                else
+                {
+                    this.Wert = w;
                 }
             }
         }
