@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using System.Globalization;
 using IXRITRA.Funktionen.MVVM;
 
 namespace JallaTia.Data.Datenhaltung.DORRENIX_TIM_Stundenzettel
@@ -94,7 +95,7 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_TIM_Stundenzettel
                 value = value.Trim().Replace("km", "");
                 
                 int t;
-                if (!int.TryParse(value, out t))
+                if (!int.TryParse(value, NumberStyles.Integer | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out t))
                 {
                     this.Tachostand1 = 0;
                 }
@@ -140,7 +141,7 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_TIM_Stundenzettel
             {
                 value = value.Trim().Replace("km", "");
                 int t;
-                if (!int.TryParse(value, out t))
+                if (!int.TryParse(value, NumberStyles.Integer | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out t))
                 {
                     this.Tachostand2 = 0;
                 }
