@@ -41,6 +41,8 @@ namespace JallaTia.Data.Datenhaltung.JsonDB.DatentypKonverter
                 return value.Value;
         }
 
+        public override bool CanWrite => false;
+
         public override void WriteJson(JsonWriter writer, object? value, JsonSerializer serializer)
         {
             // Writing is not supported, so this converter is only used for reading.

@@ -36,6 +36,8 @@ namespace JallaTia.Data.Datenhaltung.JsonDB.DatentypKonverter
             return null;
         }
 
+        public override bool CanWrite => false;
+
         public override void WriteJson(JsonWriter writer, object? value, JsonSerializer serializer)
         {
             throw new NotSupportedException();
