@@ -457,12 +457,12 @@ namespace JallaTia.Data.Datenhaltung
                                 case Koordinate.KoordSystem.ETRS:
                                     double NT1 = neuekoord.Y;
                                     double NT2 = neuekoord.X;
-                                    // In this branch the first ref result goes to X and the second
-                                    // to Y.
+                                    // In this branch the first ref result goes to Y and the second
+                                    // to X.
                                     JallaTia.Data.Datenhaltung.Koordinate.KoordinatenTrafo.KoorTrafoPririlorNet(Y, X, NTv2Trafo.Koordinatensystem.Geogr, NTv2Trafo.Koordinatensystem.ETRS, ref NT1, ref NT2);
                                     double NT2pseudo = NT2;
-                                    neuekoord.X = NT1;
-                                    neuekoord.Y = NT2pseudo;
+                                    neuekoord.X = NT2pseudo;
+                                    neuekoord.Y = NT1;
                                     break;
 
                                 case Koordinate.KoordSystem.GaußKrüger:
