@@ -371,6 +371,10 @@ namespace JallaTia.Data.Datenrücktransport
 				{
 					throw new NotSupportedException("WebApi über RPC nicht möglich");
 				}
+				else if (_verbindungsArt == ePririlorVerbindungsArt.Signalr)
+				{
+					return await signalrClient.AnfrageStellenAsync<T>(Präfix, Pfad, data);
+				}
 
 				HttpResponseMessage RF = await webClient.PutAsJsonAsync(Präfix + Pfad, data);
 				logger.Debug("Antwort Status {status} ReasonPhrase {ReasonPhrase}", RF.IsSuccessStatusCode, RF.ReasonPhrase);
