@@ -179,6 +179,15 @@ public class SignalrClient
         }
     }
 
+    private static T Umwandeln<T>(object antwort)
+    {
+        if (antwort is JsonElement element && typeof(T) != typeof(JsonElement) && typeof(T) != typeof(object))
+        {
+            return element.Deserialize<T>();
+        }
+        return (T)antwort;
+    }
+
     public async Task<bool> MitVerbindungsServerVerbindenAsync()
     {
         // An existing connection is reused only after a ping. The result is true only if the reply
@@ -187,6 +196,11 @@ public class SignalrClient
         {
             var anfrage = await AnfrageStellenAsync<string>($"api/", $"ping");
             return anfrage == "PING";
+        }
+
+        if (_signalr != null)
+        {
+            await _signalr.DisposeAsync();
         }
 
         _signalr = new HubConnectionBuilder()
@@ -206,7 +220,7 @@ public class SignalrClient
            .Build();
 
 
-        _signalr.On("EmpfangeRpc", new[] { typeof(RpcNachricht) }, async (args, state) =>
+        _signalr.On("EmpfangeRpc", new[] { typeof(RpcNachricht) }, (args, state) =>
         {
             Nachrichtempfangen((RpcNachricht)args[0]);
             return Task.CompletedTask;
@@ -276,12 +290,12 @@ public class SignalrClient
                 using var cts = new CancellationTokenSource(timeout.Value);
                 cts.Token.Register(()=>tcs.TrySetCanceled());
                 object antwort = await tcs.Task;
-                return (T)antwort;
+                return Umwandeln<T>(antwort);
             }
             else
             {
                 object antwort = await tcs.Task;
-                return (T)antwort;
+                return Umwandeln<T>(antwort);
             }
         }
         catch (Exception err)
