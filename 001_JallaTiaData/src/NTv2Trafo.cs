@@ -86,6 +86,7 @@ namespace JallaTia.Data
                 {
                     double breite = 0;
                     double laenge = 0;
+                    UTM.Bessel();
                     UTM.GaussGeogr(Koordinate.Y, Koordinate.X, ref breite, ref laenge, ref _GKStreifen);
                     // The grid works in arc seconds with the longitude sign flipped. Here the
                     // minus is applied to breite, which holds longitude because GaussGeogr's
@@ -139,11 +140,11 @@ namespace JallaTia.Data
                     lat = Koordinate.Y;
                     lon = Koordinate.X;
                     // When the zone is 0 it is chosen once from the 9 degree boundary and then
-                    // kept for later points and later calls. The test uses lat, which holds
-                    // Koordinate.Y.
+                    // kept for later points and later calls. The test uses lon, which holds
+                    // Koordinate.X.
                     if (UTMZone == 0)
                     {
-                        if (lat < 9)
+                        if (lon < 9)
                             UTMZone = 32;
                         else
                             UTMZone = 33;
@@ -213,6 +214,11 @@ namespace JallaTia.Data
                         _UTMZone = UTMZoneErmittelnAusRW(Koorsta.Y);
                         TransformUTMToGEOgraf(Koorsta);
                     }
+                    else if (Startsystem == Koordinatensystem.GaußKrüger)
+                    {
+                        _GKStreifen = GKStreifenErmittelnAusRW(Koorsta.Y);
+                        TransformGKToGEOgraf(Koorsta);
+                    }
                     // Geographic output is swapped on return. For an ETRS start, YZiel receives X
                     // (longitude) and Xziel receives Y (latitude).
                     YZiel = Koorsta.X;
@@ -232,8 +238,8 @@ namespace JallaTia.Data
                     // Zone prefix added to the easting, as in the GK-to-ETRS branch.
                     _Koorsta.Y += _UTMZone * 1000000;
                     _Koorsta.X = _Koorsta.X;
-                    YZiel = _Koorsta.X;
-                    Xziel = _Koorsta.Y;
+                    YZiel = _Koorsta.Y;
+                    Xziel = _Koorsta.X;
                     // GK target goes through the UTM result just computed, so the zone prefix
                     // added above is still part of Y.
                     if (Zielsystem == Koordinatensystem.GaußKrüger)
@@ -546,14 +552,20 @@ namespace JallaTia.Data
             if (!_GitterTabellen.ContainsKey(_GitterTabelle))
             {
                 // Set before raising the start event so that handlers calling back in get null
-                // instead of starting a second load. If Read throws, the flag is never reset and
-                // every later call returns null.
+                // instead of starting a second load. If Read throws, the flag is reset and a
+                // later call tries the load again.
                 LoadGitterTabelle = true;
-                StartGitterTabellenLoad?.Invoke(this, new GitterTabellenLoadEventArgs(GitterTabelle));
-                var tmp = GitterTabellenReader.Read(_GitterTabelle, _ParameterPfad);
-                EndeGitterTabellenLoad?.Invoke(this, new GitterTabellenLoadEventArgs(GitterTabelle));
-                _GitterTabellen.Add(_GitterTabelle, tmp);
-                LoadGitterTabelle = false;
+                try
+                {
+                    StartGitterTabellenLoad?.Invoke(this, new GitterTabellenLoadEventArgs(GitterTabelle));
+                    var tmp = GitterTabellenReader.Read(_GitterTabelle, _ParameterPfad);
+                    EndeGitterTabellenLoad?.Invoke(this, new GitterTabellenLoadEventArgs(GitterTabelle));
+                    _GitterTabellen.Add(_GitterTabelle, tmp);
+                }
+                finally
+                {
+                    LoadGitterTabelle = false;
+                }
             }
             return _GitterTabellen[_GitterTabelle];
         }
@@ -851,7 +863,7 @@ namespace JallaTia.Data
             // gives zone 32 and 512345.
             if (zone == 0)
             {
-                zone = Convert.ToInt32(x / 1000000.0);
+                zone = (int)(x / 1000000.0);
                 x %= 1000000.0;
             }
             if (x > 999999)
