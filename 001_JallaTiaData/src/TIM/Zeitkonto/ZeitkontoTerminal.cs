@@ -128,10 +128,10 @@ namespace JallaTia.Data.TIM.Zeitkonto
         {
             get
             {
-                // Pausenzeit is subtracted from TotalZeit, but TotalZeit holds only presence
-                // entries. With 4:00 of presence and 0:30 of break the result is 3:30, so the
-                // break is taken off even though it was never counted in.
-                return this.TotalZeit.Subtract(this.Pausenzeit);
+                // TotalZeit holds only presence entries, and breaks are recorded as separate
+                // entries between them. With 4:00 of presence and 0:30 of break the result is
+                // 4:00, since the break was never counted in.
+                return this.TotalZeit;
             }
         }
 
