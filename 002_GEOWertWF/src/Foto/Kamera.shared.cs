@@ -28,7 +28,7 @@ namespace GEOWertWF.Foto
         private Kamera()
         {
             Logger = Log.Logger.ForContext<Kamera>();
-            // Makes sure lstMappen[0] exists, because TakePhotoAsync accesses it without checking.
+            // Makes sure lstMappen[0] exists, because TakePhotoAsync accesses it.
             ErstelleFotomappe();
         }
 
@@ -76,8 +76,6 @@ namespace GEOWertWF.Foto
                                     // before the file is deleted.
                                     int orientation = Bildbearbeitung.GetImageRotation(datei);
 
-                                    File.Delete(datei);
-
                                     // The label is fetched per photo, before the Add, so each
                                     // photo in a batch gets its own next label.
                                     string bezeichnung = App.Projekt.Projekt.Information.Fotodokumentation.lstMappen[0].GetNächsteFotoBezeichnung(Herkunft);
@@ -87,13 +85,13 @@ namespace GEOWertWF.Foto
 
                                     FotoItem foto = new FotoItem(Herkunft, thumbnail, bezeichnung, orientation);
 
-                                    // Adding to the project list notifies an open gallery, which
-                                    // then shows the photo.
-                                    App.Projekt.Projekt.Information.Fotodokumentation.lstMappen[0].lstFotos.Add(foto);
-
                                     // Uploaded under the photo ID, the same path the gallery uses
                                     // when deleting.
                                     await App.Projekt.Fotomappe.UploadAsync($"/Fotomappe/{foto.ID}.jpg", img);
+
+                                    // Adding to the project list notifies an open gallery, which
+                                    // then shows the photo.
+                                    App.Projekt.Projekt.Information.Fotodokumentation.lstMappen[0].lstFotos.Add(foto);
 
                                     thumbnail = null;
                                     img = null;
@@ -153,16 +151,16 @@ namespace GEOWertWF.Foto
 
                                 int orientation = Bildbearbeitung.GetImageRotation(file.FullPath);
 
-                                File.Delete(file.FullPath);
                                 string bezeichnung = App.Projekt.Projekt.Information.Fotodokumentation.lstMappen[0].GetNächsteFotoBezeichnung(Herkunft);
                                 byte[] thumbnail = Bildbearbeitung.ResizeImage(img, 90, 500, orientation);
 
                                 FotoItem foto = new FotoItem(Herkunft, thumbnail, bezeichnung, orientation);
 
 
-                                App.Projekt.Projekt.Information.Fotodokumentation.lstMappen[0].lstFotos.Add(foto);
-
                                 await App.Projekt.Fotomappe.UploadAsync($"/Fotomappe/{foto.ID}.jpg", img);
+                                File.Delete(file.FullPath);
+
+                                App.Projekt.Projekt.Information.Fotodokumentation.lstMappen[0].lstFotos.Add(foto);
 
                                 thumbnail = null;
                                 img = null;
