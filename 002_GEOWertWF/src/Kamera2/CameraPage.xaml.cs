@@ -73,8 +73,7 @@ namespace GEOWertWF.Kamera2
             }
             // The page always opens on the wide camera, whatever the XAML sets.
             Camera.CameraOptions = CameraOptions.WideCamera;
-            // These handlers are added on every OnAppearing and never removed in OnDisappearing,
-            // so showing the page again adds them a second time.
+            // These handlers are added on every OnAppearing and removed again in OnDisappearing.
             Camera.MediaCaptured += Camera_MediaCaptured;
             Camera.MediaCaptureFailed += Camera_MediaCaptureFailed;
             Camera.OnAvailable += OnAvailable;
@@ -85,6 +84,9 @@ namespace GEOWertWF.Kamera2
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            Camera.MediaCaptured -= Camera_MediaCaptured;
+            Camera.MediaCaptureFailed -= Camera_MediaCaptureFailed;
+            Camera.OnAvailable -= OnAvailable;
             _orientationService.Stop();
         }
 
