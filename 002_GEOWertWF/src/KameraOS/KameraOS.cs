@@ -17,6 +17,7 @@ namespace GEOWertWF.KameraOS
         public static KameraOS Current { get; } = new KameraOS();
 
         private TaskCompletionSource<List<string>> _operationTcs;
+        private bool _startLaeuft;
 
         private iKameraOS _dep;
         /// <summary>
@@ -55,7 +56,7 @@ namespace GEOWertWF.KameraOS
         {
             // A second concurrent call throws instead of replacing the pending task, which would
             // leave the first caller waiting forever.
-            if (_operationTcs != null)
+            if (_operationTcs != null || _startLaeuft)
             {
                 throw new InvalidOperationException("Ein Kamera-Vorgang wird bereits ausgeführt.");
             }
@@ -65,7 +66,17 @@ namespace GEOWertWF.KameraOS
 
             // The task source is created only after a successful start. A collect call made while
             // the start is still pending therefore returns without doing anything.
-            if (await Dep.StartekameraFunktion())
+            bool gestartet;
+            _startLaeuft = true;
+            try
+            {
+                gestartet = await Dep.StartekameraFunktion();
+            }
+            finally
+            {
+                _startLaeuft = false;
+            }
+            if (gestartet)
             {
                 _operationTcs = new TaskCompletionSource<List<string>>();
                 try
@@ -120,10 +131,22 @@ namespace GEOWertWF.KameraOS
 
             // Runs on a worker thread so the file search does not block the UI while the progress
             // dialog shows. Only photos newer than the start timestamp are returned.
-            List<string> fotos = await Task.Run(() => Dep.SammleFotos(_operationTimestamp));
-
-            frmp.Close();
-            frmp.Dispose();
+            List<string> fotos;
+            try
+            {
+                fotos = await Task.Run(() => Dep.SammleFotos(_operationTimestamp));
+            }
+            catch
+            {
+                _operationTcs?.TrySetCanceled();
+                ResetState();
+                throw;
+            }
+            finally
+            {
+                frmp.Close();
+                frmp.Dispose();
+            }
 
 
             // TrySetResult is used because the task may already be completed or cancelled.
