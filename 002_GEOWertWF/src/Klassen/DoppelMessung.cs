@@ -61,9 +61,9 @@ namespace GEOWertWF.Klassen
             {
                 Wert2 = value;
             }
-            // Only reached with both values set after the first branch has shown the dialog, so
-            // frmProgress is not null here.
-            if (MessungVollständig())
+            // Only reached with both values set; frmProgress is null once the dialog has already
+            // been closed, and later values are then ignored.
+            if (MessungVollständig() && frmProgress != null)
             {
                 frmProgress.Close();
                 frmProgress.Dispose();
