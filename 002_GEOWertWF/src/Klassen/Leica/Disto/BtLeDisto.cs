@@ -248,9 +248,9 @@ namespace GEOWertWF.Klassen.Leica.Disto
         private bool istXiaomi(IDevice Gerät)
         {
 
-            // Unlike IstDisto, this check has no null guard on the device or its name.
+            // Unlike IstDisto, this check has no null guard on the device.
             Console.WriteLine(Gerät.Name);
-            if (Gerät.Id.Equals(xiaomi) || Gerät.Name.StartsWith("xjiang"))
+            if (Gerät.Id.Equals(xiaomi) || (Gerät.Name != null && Gerät.Name.StartsWith("xjiang")))
             {
                 return true;
             }
