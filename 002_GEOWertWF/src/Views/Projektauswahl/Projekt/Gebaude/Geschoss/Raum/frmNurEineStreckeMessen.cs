@@ -236,7 +236,10 @@ namespace GEOWertWF.Views.Projektauswahl.Projekt.Gebaude.Geschoss.Raum
             Beeper.Beep();
             // Each reading keeps the page's unit, so its list row can show the value with that
             // unit.
-            lstWerte.Add(new StreckenMessung(e.value, Einheit));
+            Eingabe.Dispatcher.BeginInvokeOnMainThread(delegate
+            {
+                lstWerte.Add(new StreckenMessung(e.value, Einheit));
+            });
         }
 
         /// <summary>
