@@ -226,9 +226,14 @@ namespace GEOWertWF.Tests
             Assert.Contains("Gesamtfläche 10,00 m²", bild);
             Assert.Contains("2 Einträge", bild);
 
+            _app.Eingabe("sleep", "resume");
             bild = _app.Eingabe("tap #{Sortieren}");
             bild = _app.Eingabe($"drag {Zeile(bild, "Text: OG")} {Zeile(bild, "Text: EG")}", "tap #{Sortierung Speichern}");
             Assert.True(bild.IndexOf("Text: OG") < bild.IndexOf("Text: EG"), bild);
+            bild = _app.Eingabe("back");
+            string gespeichert = File.ReadAllText(Path.Combine(_app.Appdaten, "Projekte", "J9 Haus.wertx"));
+            Assert.True(gespeichert.IndexOf(">OG<") < gespeichert.IndexOf(">EG<"), gespeichert);
+            bild = _app.Eingabe($"tap {Zeile(bild, "Altbau")}");
             bild = _app.Eingabe($"hold {Zeile(bild, "Text: EG")}", "1");
             Assert.Contains("1 Eintrag", bild);
             Assert.Contains("Gesamtfläche 4,00 m²", bild);

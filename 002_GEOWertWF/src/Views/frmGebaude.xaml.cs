@@ -245,6 +245,7 @@ public partial class frmGebaude : ContentPageAutoSave
             var meNach = liste.IndexOf(mieteinheitNach);
 
             liste.Move(meVon, meNach);
+            App.Projekt.Projekt.DateiDirty();
 
             // Resetting ItemsSource to the same list forces the ListView to rebuild its rows after
             // the move.

@@ -313,6 +313,7 @@ namespace GEOWertWF.Views
                 // Reassigning ItemsSource after Move forces the list to redraw every row from the
                 // new order.
                 raumListe.Move(sourceIndex, targetIndex);
+                App.Projekt.Projekt.DateiDirty();
 
                 lstRäume.ItemsSource = null; 
                 lstRäume.ItemsSource = raumListe; 

@@ -391,6 +391,7 @@ public partial class frmProjekt : ContentPageAutoSave
 
             // Move item
             collection.Move(oldIndex, newIndex);
+            App.Projekt.Projekt.DateiDirty();
 
             // Update views
             lstGebaeude.ItemsSource = null;
