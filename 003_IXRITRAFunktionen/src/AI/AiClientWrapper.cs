@@ -28,7 +28,7 @@ public class AiClientWrapper
 
         _client = new ChatClient(
             model: model,
-            credential: new ApiKeyCredential(apiKey),
+            credential: new ApiKeyCredential(string.IsNullOrEmpty(apiKey) ? "unused" : apiKey),
             options: options
         );
     }
