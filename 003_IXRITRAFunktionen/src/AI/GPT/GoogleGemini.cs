@@ -54,7 +54,7 @@ namespace IXRITRA.Funktionen.AI.GPT
                          {
                              inline==null ? null : inline,
                              new { text = $"{Nachricht}" }
-                         }
+                         }.Where(p => p != null).ToArray()
                     }
                 }
             };
