@@ -97,7 +97,8 @@ public class BorisBW : iBoris
 
     /// <summary>
     /// Returns an empty list when the parcel or year has no data, including on HTTP 404. Other HTTP
-    /// errors are logged and also give an empty list. Only non-web exceptions give null, which the
+    /// errors are logged and also give an empty list. Web errors without a response and non-web
+    /// exceptions give null, which the
     /// callers treat as a hard failure.
     /// </summary>
     private async Task<List<BRWErgebnis>?> GetBodenRichtwerteINTERN(int Jahr)
@@ -160,8 +161,7 @@ public class BorisBW : iBoris
             }
             catch (WebException ex)
             {
-                // A WebException without a response, such as a timeout, is swallowed silently and
-                // still gives an empty list.
+                // A WebException without a response, such as a timeout, is logged and gives null.
                 var response = ex.Response as HttpWebResponse;
                 if (response != null)
                 {
@@ -173,6 +173,11 @@ public class BorisBW : iBoris
                     {
                         logger.Error(ex, $"FEHLER: Ein HTTP-Fehler ist aufgetreten ({response.StatusCode} - {response.StatusDescription}) beim Zugriff auf '{url}'.");
                     }
+                }
+                else
+                {
+                    logger.Error(ex, ex.ToString());
+                    return null;
                 }
 
             }
