@@ -44,7 +44,7 @@ public class BorisFactory
 
     public static string GetNutzungsartByERGNUTA(string ergnuta)
     {
-        switch (ergnuta.ToLower())
+        switch (ergnuta?.ToLower())
         {
             case "efh":
                 return "Ein- und Zweifamilienhäuser";
