@@ -274,13 +274,13 @@ namespace IXRITRA.Funktionen.Boris.NRW
                             brw.Nutzungsart = BorisFactory.GetNutzungsartByNUTA(Convert.ToString(m_item.SelectToken("nuta")));
                             brw.Nutzungsart2 = BorisFactory.GetNutzungsartByERGNUTA(Convert.ToString(m_item.SelectToken("ergnuta")));
                             brw.Geschosszahl = Convert.ToString(m_item.SelectToken("gez"));
-                            // Calling ToString on a missing token throws a NullReferenceException,
-                            // which is caught below and empties the whole result.
-                            if (decimal.TryParse(m_item.SelectToken("gfz").ToString(), out decimal gfz))
+                            // A missing token converts to an empty string, so the value stays
+                            // unset and the entry is still kept.
+                            if (decimal.TryParse(Convert.ToString(m_item.SelectToken("gfz")), out decimal gfz))
                             {
                                 brw.GFZ = gfz;
                             }
-                            if (decimal.TryParse(m_item.SelectToken("grz").ToString(), out decimal grz))
+                            if (decimal.TryParse(Convert.ToString(m_item.SelectToken("grz")), out decimal grz))
                             {
                                 brw.GRZ = grz;
                             }
