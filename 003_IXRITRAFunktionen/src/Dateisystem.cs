@@ -103,16 +103,15 @@ namespace IXRITRA.Funktionen
                 var directories = Directory.GetDirectories(quelle, "*", SearchOption.TopDirectoryOnly);
                 foreach (string subdir in directories)
                 {
-                    // Replace swaps every occurrence of the source path in the string, not only
-                    // the leading one, so a subpath repeating the source text is changed too.
-                    string neuerDestSubDir = subdir.Replace(quelle, ziel);
+                    // The target path is built from the target folder and the subfolder name.
+                    string neuerDestSubDir = Path.Combine(ziel, Path.GetFileName(subdir));
                     tasks.Add(OrdnerKopierenAsync(subdir, neuerDestSubDir, DateienÜberschreiben));
                 }
                 // Kopieren Sie nun alle Dateien und benennen Sie sie gleichzeitig um.
                 string[] files = Directory.GetFiles(quelle, "*", SearchOption.TopDirectoryOnly);
                 foreach (string file in files)
                 {
-                    string destFile = file.Replace(quelle, ziel);
+                    string destFile = Path.Combine(ziel, Path.GetFileName(file));
                     // Without overwrite, any existing target file throws and ends the whole copy.
                     System.IO.File.Copy(file, destFile, DateienÜberschreiben);
                 }
