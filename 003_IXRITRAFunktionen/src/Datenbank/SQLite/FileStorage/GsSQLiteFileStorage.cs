@@ -109,7 +109,7 @@ public class GsSQLiteFileStorage
         {
             using (var cmd = Connection.CreateCommand())
             {
-                cmd.CommandText = "SELECT FullName, CreationTimeUtc, LastWriteTimeUtc FROM _FileStorasge WHERE FullName LIKE @FullName";
+                cmd.CommandText = "SELECT FullName, CreationTimeUtc, LastWriteTimeUtc FROM _FileStorasge WHERE FullName=@FullName";
                 cmd.Parameters.AddWithValue("@FullName", Path);
 
                 var rd = await cmd.ExecuteReaderAsync();
