@@ -35,8 +35,8 @@ namespace IXRITRA.Funktionen.Datenbank.SQLite
 
         /// <summary>
         /// Only comparisons, AND/OR, member access and constants are handled; method calls,
-        /// negation, !=, and captured variables (closure member access) are rejected or produce
-        /// wrong SQL.
+        /// negation and != are rejected. Captured variables (closure member access) are evaluated
+        /// and embedded as constants.
         /// </summary>
         private static string ParseExpression(Expression expression, string jsonColumn)
         {
@@ -70,36 +70,56 @@ namespace IXRITRA.Funktionen.Datenbank.SQLite
         {
             var left = ParseExpression(expression.Left, jsonColumn);
             var right = ParseExpression(expression.Right, jsonColumn);
+            if (sqlOperator == "=" && (left == "NULL" || right == "NULL")) sqlOperator = "IS";
 
             return $"({left} {sqlOperator} {right})";
         }
         private static string ParseMemberAccess(MemberExpression expression, string jsonColumn)
         {
+            if (!IsParameterMember(expression))
+                return ParseConstantExpression(Expression.Constant(Expression.Lambda(expression).Compile().DynamicInvoke(), expression.Type));
             // list.Count maps to the JSON array length, e.g. x.Tags.Count > 2 becomes
             // json_array_length(json_extract(jsonData, '$.Tags')) > 2.
             if (expression.Member.Name == "Count")
             {
                 var jsonPropertyAccess = (MemberExpression)expression.Expression;
-                return $"json_array_length(json_extract({jsonColumn}, '$.{jsonPropertyAccess.Member.Name}'))";
+                return $"json_array_length(json_extract({jsonColumn}, '$.{JsonPath(jsonPropertyAccess)}'))";
             }
             // Uses the virtual index column when one exists for this property, so SQLite can use
             // its index.
-            if (_index.Contains($"{NoSQLiteConnectionExtensions.praefixNameVirtuelleIndexSpalte}{expression.Member.Name}"))
+            if (expression.Expression is ParameterExpression && _index.Contains($"{NoSQLiteConnectionExtensions.praefixNameVirtuelleIndexSpalte}{expression.Member.Name}"))
                 return $"{NoSQLiteConnectionExtensions.praefixNameVirtuelleIndexSpalte}{expression.Member.Name}";
-            return $"json_extract({jsonColumn}, '$.{expression.Member.Name}')";
+            return $"json_extract({jsonColumn}, '$.{JsonPath(expression)}')";
         }
 
         private static string ParseConstantExpression(ConstantExpression expression)
         {
+            if (expression.Value == null)
+                return "NULL";
             if (expression.Type == typeof(string))
             {
                 // Strings are embedded as SQL literals, with single quotes doubled: O'Neil becomes
                 // 'O''Neil'.
                 return $"'{(expression.Value as string ?? "").Replace("'", "''")}'";
             }
-            // Other constants use ToString of the current culture, so a double such as 1.5 can
-            // render as 1,5 and break the SQL; null throws here.
-            return expression.Value.ToString();
+            // Other constants use ToString of the invariant culture, so a double such as 1.5
+            // renders as 1.5; null renders as NULL.
+            return Convert.ToString(expression.Value, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        private static bool IsParameterMember(MemberExpression expression)
+        {
+            Expression inner = expression.Expression;
+            while (inner is MemberExpression member) inner = member.Expression;
+            return inner is ParameterExpression;
+        }
+
+        private static string JsonPath(MemberExpression expression)
+        {
+            var path = expression.Member.Name;
+            for (var inner = expression.Expression as MemberExpression; inner != null; inner = inner.Expression as MemberExpression)
+                path = inner.Member.Name + "." + path;
+            return path;
         }
     }
 }
