@@ -253,6 +253,7 @@ namespace IXRITRA.Funktionen.Datenbank.SQLite
 
             using (var transaction = Cn.BeginTransaction())
             {
+                var zugewiesen = new List<KeyValuePair<T, long>>();
                 try
                 {
                     foreach (var entity in entitys)
@@ -278,6 +279,7 @@ namespace IXRITRA.Funktionen.Datenbank.SQLite
                                 id = (long)w;
                                 id++;
 
+                                zugewiesen.Add(new KeyValuePair<T, long>(entity, GetPrimärschlüssel(entity)));
                                 IdProperty.SetValue(entity, id);
 
                                 cmd_max.CommandText = $"INSERT INTO {tabellenName} (Id, jsonData) VALUES(@id, @value); SELECT LAST_INSERT_ROWID();";
@@ -297,6 +299,8 @@ namespace IXRITRA.Funktionen.Datenbank.SQLite
                 }//try
                 catch (Exception ex)
                 {
+                    foreach (var z in zugewiesen)
+                        IdProperty.SetValue(z.Key, z.Value);
                     transaction.Rollback();
                     throw ex;
                 }
