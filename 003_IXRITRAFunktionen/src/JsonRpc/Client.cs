@@ -156,7 +156,15 @@ namespace IXRITRA.Funktionen.JsonRpc
                 udpClient.EnableBroadcast = true;
                 while (ct.IsCancellationRequested == false)
                 {
-                    UdpReceiveResult empfangen = await udpClient.ReceiveAsync();
+                    UdpReceiveResult empfangen;
+                    try
+                    {
+                        empfangen = await udpClient.ReceiveAsync(ct);
+                    }
+                    catch (OperationCanceledException)
+                    {
+                        break;
+                    }
                     string nachricht = Encoding.UTF8.GetString(empfangen.Buffer);
                     if (string.IsNullOrWhiteSpace(nachricht) == false && nachricht.StartsWith(Header))
                     {
