@@ -62,14 +62,23 @@ namespace IXRITRA.Funktionen.JsonRpc
         private void _Start(T ServerTarget)
         {
 
+            var Cts = ServerCts;
             Funktionen.Logger.Information("Warte auf eingehende Verbidungen");
             _TcpListener.Start();
             Port = int.Parse(_TcpListener.LocalEndpoint.ToString().Split(':')[1]);
 
             Funktionen.Logger.Debug($"verwende Port: {Port}");
-            while (ServerCts.IsCancellationRequested == false)
+            while (Cts.IsCancellationRequested == false)
             {
-                var Client = _TcpListener.AcceptTcpClient();
+                TcpClient Client;
+                try
+                {
+                    Client = _TcpListener.AcceptTcpClient();
+                }
+                catch (Exception) when (Cts.IsCancellationRequested)
+                {
+                    break;
+                }
                 Funktionen.Logger.Information("Client verbdunden");
                 Funktionen.Logger.Information("Verbinde Server Objekt");
                 var rpc = StreamJsonRpc.JsonRpc.Attach(Client.GetStream(), ServerTarget);
@@ -86,7 +95,10 @@ namespace IXRITRA.Funktionen.JsonRpc
                     Funktionen.Logger.Warning("keine Bi direktionale Verbindung; ClientConnected Event nicht aufgeschaltet");
                 }
             }
-            _TcpListener.Stop();
+            if (ReferenceEquals(Cts, ServerCts))
+            {
+                _TcpListener.Stop();
+            }
         }
 
         private CancellationTokenSource ServerCts;
@@ -133,6 +145,7 @@ namespace IXRITRA.Funktionen.JsonRpc
             if (ServerCts != null)
             {
                 ServerCts.Cancel();
+                _TcpListener.Stop();
             }
         }
 
