@@ -115,8 +115,15 @@ public class KanalHost {
     private async void _Start(X509Certificate2 sslCertifikat, IEnumerable<IKanal> lstKanäle) {
         _logger.TraceStart();
 
+        CancellationTokenSource cts = _serverCts;
+
         // start listening
-        _TcpListener.Start();
+        try {
+            _TcpListener.Start();
+        } catch(Exception ex) {
+            Funktionen.Logger.Error("", ex);
+            return;
+        }
 
         // get the port number that is listened
         this.Port = int.Parse(_TcpListener.LocalEndpoint.ToString().Split(':')[1]);
@@ -124,7 +131,7 @@ public class KanalHost {
         _logger.Debug("verwende Port: {0}", this.Port);
 
         // wait for connections
-        while(!_serverCts.IsCancellationRequested) {
+        while(!cts.IsCancellationRequested) {
             // wait for client connection and process things
             try {
                 _logger.Information("Warte auf eingehende Verbidungen");
@@ -132,6 +139,8 @@ public class KanalHost {
                 // accept returns.
                 TcpClient client = _TcpListener.AcceptTcpClient(); // wait for new clients until cancel is wanted
                 _logger.Information("Client verbunden");
+
+                _ = Task.Run(async () => { try {
 
                 // Verschlüsselungsstream erstellen
                 _logger.Information("erstelle SSL Verschlüsselung");
@@ -169,6 +178,9 @@ public class KanalHost {
                         ClientConnected?.Invoke(this, kanal.KanalBezeichnung, rpc);
                     });
                 }
+                } catch(Exception exClient) {
+                    Funktionen.Logger.Error("", exClient);
+                } });
             } catch(Exception ex) {
                 // Accept or handshake failures are logged and the loop moves on to the next
                 // client. Exceptions inside the channel tasks never reach this handler.
@@ -176,8 +188,9 @@ public class KanalHost {
             }
         }
 
-        // stop listening
-        _TcpListener.Stop();
+        // stop listening, unless a newer start already uses the listener
+        if(ReferenceEquals(cts, _serverCts))
+            _TcpListener.Stop();
     } // _Start
 
     /// <summary>
@@ -197,7 +210,7 @@ public class KanalHost {
         _serverCts = new CancellationTokenSource();
 
         // The token only prevents the start if it is cancelled beforehand; after that the loop
-        // polls the _serverCts field itself.
+        // polls the token source it captured when it started.
         Task.Run(() => _Start(sslCertifikat, kanäle), _serverCts.Token); // start this.run in a thread
     } // Start
 
