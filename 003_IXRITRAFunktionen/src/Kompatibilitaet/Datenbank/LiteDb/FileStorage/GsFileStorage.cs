@@ -77,12 +77,14 @@ namespace IXRITRA.Funktionen.Kompatibilitaet.Datenbank.LiteDb.FileStorage
             {
                 throw new Exception("Quell- und Ziel Datei sind identisch");
             }
-            GsSQLiteFileInfo quelle = GetFiles(sourceFileName).FirstOrDefault();
+            LiteDB.LiteFileInfo<string> quelleInfo = FileStorage.FindById(sourceFileName);
+            GsSQLiteFileInfo quelle = quelleInfo == null ? null : new GsSQLiteFileInfo(quelleInfo);
             if (quelle == null)
             {
                 throw new Exception("Quell-Datei nicht vorhanden");
             }
-            GsSQLiteFileInfo ziel = GetFiles(destFileName).FirstOrDefault();
+            LiteDB.LiteFileInfo<string> zielInfo = FileStorage.FindById(destFileName);
+            GsSQLiteFileInfo ziel = zielInfo == null ? null : new GsSQLiteFileInfo(zielInfo);
             if (ziel != null && overwrite == false)
             {
                 throw new Exception("Datei bereits vorhanden " + destFileName);
