@@ -31,6 +31,7 @@ namespace IXRITRA.Funktionen
         {
             if (System.IO.File.Exists(_DateiPfad))
             {
+                if (SperrDatei != null) SperrDatei.Unlock();
                 SperrDatei = GetSperrInfo();
                 if (SperrDatei.IstSelber())
                 {
