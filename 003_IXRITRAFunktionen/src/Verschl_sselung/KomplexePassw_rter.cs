@@ -126,8 +126,9 @@ namespace IXRITRA.Funktionen.Verschlüsselung
 
           
 
-            // Both index fields are added to and never reset, so each call adds onto the totals
-            // from earlier calls on the same instance.
+            // Both index fields are reset here, so each call starts its totals from zero.
+            _SicherheitsIndex = 0;
+            _HöchsterSicherheitsIndex = 0;
             List<Sicherheitshinweis> Hinweise = new List<Sicherheitshinweis>();
 
        
