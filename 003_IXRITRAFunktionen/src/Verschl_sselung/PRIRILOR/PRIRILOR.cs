@@ -115,7 +115,10 @@ public class Standardverschlüsselung
                             CryptoStreamMode.Read);
 
                     byte[] decodedText = new byte[memoryStream.Length - iLengthIV + 1];
-                    int chars = cryptoStream.Read(decodedText, 0, decodedText.Length);
+                    int chars = 0;
+                    int read;
+                    while (chars < decodedText.Length && (read = cryptoStream.Read(decodedText, chars, decodedText.Length - chars)) > 0)
+                        chars += read;
                     strReturn = Encoding.UTF8.GetString(decodedText, 0, chars);
 
                     cryptoStream.Close();
