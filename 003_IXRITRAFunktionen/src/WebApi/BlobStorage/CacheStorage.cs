@@ -260,6 +260,8 @@ namespace IXRITRA.Funktionen.WebApi.BlobStorage
                     HttpResponseMessage response = await client.PostAsync($"api/v1/cache/{_id}/chunk?index={chunkIndex}&totalChunks={totalChunks}", bytesContent);
                     bool b = bool.Parse(await response.Content.ReadAsStringAsync());
                     Log.Logger.Debug($"Antwort {b}");
+                    if (!b)
+                        return false;
 
                 }
 
