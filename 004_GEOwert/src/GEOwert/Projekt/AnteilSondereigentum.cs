@@ -56,14 +56,18 @@ namespace GEOwert.Projekt
         }
 
         /// <summary>
-        /// Changing this does not raise a change for
-        /// SondernutzungsrechtUndAufteilungsplanDefiniert, so a bound view may keep the old
+        /// Changing this also raises a change for
+        /// SondernutzungsrechtUndAufteilungsplanDefiniert, so a bound view re-reads the
         /// combined value.
         /// </summary>
         public bool MitSondernutzungsrechtplan
         {
             get => _MitSondernutzungsrechtplan;
-            set => SetDirtyProperty(ref _MitSondernutzungsrechtplan, value);
+            set
+            {
+                SetDirtyProperty(ref _MitSondernutzungsrechtplan, value);
+                RaisePropertyChanged("SondernutzungsrechtUndAufteilungsplanDefiniert");
+            }
         }
 
         public string Sondernutzungsrechtplan
