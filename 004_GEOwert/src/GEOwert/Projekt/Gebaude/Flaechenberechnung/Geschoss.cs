@@ -251,9 +251,8 @@ namespace GEOwert.Projekt.Gebaude.Flaechenberechnung
                     {
                         return anpassung.Ergebnis;
                     }
-                    // If the linked ID is not found, this fixed value is returned instead of the
-                    // stored rent.
-                    return 9999;
+                    // If the linked ID is not found, the stored rent is returned.
+                    return _NettoKaltmiete;
                 }
                 return _NettoKaltmiete;
             }
