@@ -145,6 +145,7 @@ namespace GEOwert.Projekt.Gebaude.Flaechenberechnung
         {
             this._lstMessung = new ObservableCollection<MittelBerechnungsItem>(this.Messungen.Where(x => x.Fläche > 0));
             this._lstMessung.CollectionChanged += _lstMessung_CollectionChanged;
+            this.RaisePropertyChanged(nameof(Messungen));
         }
     }
 
