@@ -1536,11 +1536,10 @@ namespace GEOwert.Projekt.Gebaude
                 var wg = Datei.Instanz.Information.Ausstattungsstandards.GetWagungsanteile(s.ID);
                 if (wg != null)
                 {
-                    var liste = sat.AlsListe();
-                    // The weightings are written into rows of the table read before the copy, and
-                    // the printed rows are built from the copy, so those weightings do not appear
-                    // in the printed rows.
+                    // The weightings are written into the rows of a copy of the table, and the
+                    // printed rows are built from that copy.
                     sat = sat.BlindKopie() as NHK2010GebaudeAusstattungstabelle;
+                    var liste = sat.AlsListe();
                     for (int i = 0; i <= wg.Values.Count() - 1; i++)
                     {
                         if (liste[i] != null)
@@ -2098,7 +2097,7 @@ namespace GEOwert.Projekt.Gebaude
         }
         public int ErmittleStandardGND()
         {
-            if (GebaudeKatalogObjekt != null)
+            if (GebaudeKatalogObjekt != null && GebaudeKatalogTypObjekt != null)
             {
                 switch (Datei.Instanz.Information.BerechnungsartGND)
                 {
