@@ -172,6 +172,7 @@ namespace GEOwert.Projekt.Vergleichswert
 
     public class VergleichswertAnpassungsfaktor : BindableBase, iDruckObjekt
     {
+        [XmlIgnore]
         public ObservableCollection<VergleichswertAnpassungsfaktor>? _subItems;
 
         private string _Bezeichnung = "";
