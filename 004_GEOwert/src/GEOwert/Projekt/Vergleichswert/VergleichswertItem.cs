@@ -345,7 +345,11 @@ namespace GEOwert.Projekt.Vergleichswert
             }
             set
             {
+                if (lstFaktoren != null)
+                    lstFaktoren.CollectionChanged -= LstFaktoren_CollectionChanged;
                 SetDirtyProperty(ref lstFaktoren, value, nameof(Faktoren));
+                if (lstFaktoren != null)
+                    lstFaktoren.CollectionChanged += LstFaktoren_CollectionChanged;
             }
         }
 
@@ -527,9 +531,9 @@ namespace GEOwert.Projekt.Vergleichswert
                     return this.Vergleichswert.AlsBetrag();
 
                 case "vglw":
-                    // The printed value has the project's special features subtracted from it. The
+                    // The printed value has the project's special features added to it. The
                     // stored Vergleichswert does not include them.
-                    return (this.Vergleichswert - this.parent.parent.BesondereMerkmale.SummeBesondereMerkmale).AlsBetrag();
+                    return (this.Vergleichswert + this.parent.parent.BesondereMerkmale.SummeBesondereMerkmale).AlsBetrag();
 
 
                 case "sbm":
