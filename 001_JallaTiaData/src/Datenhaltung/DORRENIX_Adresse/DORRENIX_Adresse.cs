@@ -662,7 +662,7 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Adresse
             // The one-line address is appended without URL encoding.
             string tmp = "https://maps.google.com/maps?q=" + this.Anschrift.getAnrschriftAlsOneLine();
 
-            System.Diagnostics.Process.Start(tmp);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(tmp) { UseShellExecute = true });
         }
 
         public string getVornameFürDruck(ref DORRENIX_Adresse_natürlichePerson ap, bool mitAkadTitel)
@@ -778,7 +778,7 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Adresse
             {
                 tmp = "http://" + tmp;
             }
-            System.Diagnostics.Process.Start(tmp);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(tmp) { UseShellExecute = true });
 
         }
 
@@ -831,7 +831,7 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Adresse
         {
             if (this.EMailAdresse.Length > 0)
             {
-                System.Diagnostics.Process.Start("mailto://" + this.EMailAdresse);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mailto://" + this.EMailAdresse) { UseShellExecute = true });
             }
         }
         

@@ -94,7 +94,7 @@ namespace IXRITRA.Funktionen.Messanger.WhatsApp
                 try
                 {
                     log.Verbose("vorher starten und 500ms warten bis Nachricht übergeben wird");
-                    Process.Start("whatsapp://send?phone=" + to);
+                    Process.Start(new ProcessStartInfo("whatsapp://send?phone=" + to) { UseShellExecute = true });
                     // Only a freshly started app gets StartUpDelay milliseconds before the text is
                     // handed over. A value of 0 or less skips the wait.
                     if (!laufendeWhatsAppinstanzVorhanden)
@@ -106,7 +106,7 @@ namespace IXRITRA.Funktionen.Messanger.WhatsApp
 
                     log.Verbose("Starte WhatsApp erneut, und übergebe Text-Nachricht");
 
-                    Process.Start("whatsapp://send?phone=" + to + "&text=" + nachrichtenText);
+                    Process.Start(new ProcessStartInfo("whatsapp://send?phone=" + to + "&text=" + nachrichtenText) { UseShellExecute = true });
                     return true;
                 }
                 catch (Exception e)

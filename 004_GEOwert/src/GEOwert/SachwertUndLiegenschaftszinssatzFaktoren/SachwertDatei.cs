@@ -25,7 +25,7 @@ namespace GEOwert.SachwertUndLiegenschaftszinssatzFaktoren
 		public string PfadZurDatei { get; }
 		public void Öffnen()
 		{
-			Process.Start(PfadZurDatei);
+			Process.Start(new ProcessStartInfo(PfadZurDatei) { UseShellExecute = true });
 		}
 		public System.Collections.Generic.List<SachwertItem> items { get; set; } = new(); 
 		public SachwertDatei()
@@ -236,7 +236,7 @@ namespace GEOwert.SachwertUndLiegenschaftszinssatzFaktoren
 			{
 				// Matches "x.y" against an entry "x" via the part before the first dot, or against
 				// "*" for every building type.
-				if (er.Trim() == Gebäudebebauung || er == Gebäudebebauung.Split('.').First() || er == "*")
+				if (er.Trim() == Gebäudebebauung || er.Trim() == Gebäudebebauung.Split('.').First() || er.Trim() == "*")
 					return true;
 			}
 			return false;

@@ -12,7 +12,7 @@ namespace GEOwert.KlassenUndFunktionen
         {
             // Only spaces are replaced with "+"; other characters go into the URL unencoded.
             Log.Standard.Debug("https://www.google.de/maps/place/" + Adresse.Replace(" ", "+"));
-            Process.Start("https://www.google.de/maps/place/" + Adresse.Replace(" ", "+"));
+            Process.Start(new ProcessStartInfo("https://www.google.de/maps/place/" + Adresse.Replace(" ", "+")) { UseShellExecute = true });
         }
     }
 }
