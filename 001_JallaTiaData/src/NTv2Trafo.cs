@@ -237,7 +237,6 @@ namespace JallaTia.Data
                     TransformGEOgrafToUTM(_Koorsta);
                     // Zone prefix added to the easting, as in the GK-to-ETRS branch.
                     _Koorsta.Y += _UTMZone * 1000000;
-                    _Koorsta.X = _Koorsta.X;
                     YZiel = _Koorsta.Y;
                     Xziel = _Koorsta.X;
                     // GK target goes through the UTM result just computed, so the zone prefix
@@ -959,7 +958,7 @@ namespace JallaTia.Data
                 // through ref.
                 if (Meridian == 0)
                 {
-                    Meridian = Convert.ToInt32(Convert.ToInt32(Rechtswert) / 1000000);
+                    Meridian = Convert.ToInt32(Rechtswert) / 1000000;
                 }
 
                 Meridian_Grad = Meridian * 3;

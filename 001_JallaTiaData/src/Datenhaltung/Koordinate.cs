@@ -460,8 +460,7 @@ namespace JallaTia.Data.Datenhaltung
                                     // In this branch the first ref result goes to Y and the second
                                     // to X.
                                     JallaTia.Data.Datenhaltung.Koordinate.KoordinatenTrafo.KoorTrafoPririlorNet(Y, X, NTv2Trafo.Koordinatensystem.Geogr, NTv2Trafo.Koordinatensystem.ETRS, ref NT1, ref NT2);
-                                    double NT2pseudo = NT2;
-                                    neuekoord.X = NT2pseudo;
+                                    neuekoord.X = NT2;
                                     neuekoord.Y = NT1;
                                     break;
 

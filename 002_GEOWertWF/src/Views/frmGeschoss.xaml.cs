@@ -272,7 +272,7 @@ namespace GEOWertWF.Views
             {
                 ToolbarItems.Clear();
                 _tbiSSotierungStarten.Order = ToolbarItemOrder.Primary;
-                _tbiSSotierungStarten.IconImageSource = (ImageSource)Konstanten.Icons.DragDropIcon.Hell; 
+                _tbiSSotierungStarten.IconImageSource = Konstanten.Icons.DragDropIcon.Hell; 
                 ToolbarItems.Add(_tbiSSotierungStarten);
                 Sortieren.Sortierung = false;
 

@@ -649,7 +649,7 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Auftrag {
                         // The year-length setting decides how much prefix is cut. With "2024123",
                         // 0 gives "123", 2 gives "24123", and any other value keeps "2024123".
                         // Numbers shorter than the cut length throw.
-                        switch ((int)DATEN.Programmparameter.Grundeinstellungen.Auftragsnummerierung.AuftragsnummernJahrLänge)
+                        switch (DATEN.Programmparameter.Grundeinstellungen.Auftragsnummerierung.AuftragsnummernJahrLänge)
                         {
                             case 0: // KJ entfernen
                                     // Ausgabe entfernt bei Inhen KJ

@@ -243,7 +243,7 @@ namespace GEOmobileLT.Controls
                     bt.BackgroundColor = Color.Transparent;
                     bt.HorizontalContentAlignment = TextAlignment.Start;
                     bt.Margin = new Thickness(6.0, 0.0, 6.0, 0.0);
-                    bt.HeightRequest = (double)GEOWertWF.Klassen.Konstanten.Größen.StandardButton;
+                    bt.HeightRequest = GEOWertWF.Klassen.Konstanten.Größen.StandardButton;
                     bt.Text = itm.Text;
 
                     bt.Clicked += Btn_Clicked;
@@ -275,7 +275,7 @@ namespace GEOmobileLT.Controls
             {
                 Button1utton = new GsMobileButton()
                 {
-                    HeightRequest = (double)GEOWertWF.Klassen.Konstanten.Größen.StandardButton,
+                    HeightRequest = GEOWertWF.Klassen.Konstanten.Größen.StandardButton,
                     Text = Button1,
                     TextColor = GEOWertWF.Klassen.Konstanten.Farben.BlaueFarbeHell,
                     BackgroundColor = Color.Transparent,
@@ -298,7 +298,7 @@ namespace GEOmobileLT.Controls
                 Buttons.HorizontalOptions = LayoutOptions.End;
                 // Taller than one button by Spacing, leaving room for the 6-unit bottom margin
                 // each button in the row has.
-                Buttons.HeightRequest = (double)(GEOWertWF.Klassen.Konstanten.Größen.StandardButton + GEOWertWF.Klassen.Konstanten.Größen.Spacing);
+                Buttons.HeightRequest = GEOWertWF.Klassen.Konstanten.Größen.StandardButton + GEOWertWF.Klassen.Konstanten.Größen.Spacing;
                 Buttons.Margin = new Thickness(0);
                 Buttons.Padding = new Thickness(0);
 
@@ -306,7 +306,7 @@ namespace GEOmobileLT.Controls
                 {
                     Button2 = new GsMobileButton()
                     {
-                        HeightRequest = (double)GEOWertWF.Klassen.Konstanten.Größen.StandardButton,
+                        HeightRequest = GEOWertWF.Klassen.Konstanten.Größen.StandardButton,
                         Text = Button2Text,
                         TextColor = GEOWertWF.Klassen.Konstanten.Farben.BlaueFarbeHell,
                         BackgroundColor = Color.Transparent,
@@ -320,7 +320,7 @@ namespace GEOmobileLT.Controls
                 {
                     Button3 = new GsMobileButton()
                     {
-                        HeightRequest = (double)GEOWertWF.Klassen.Konstanten.Größen.StandardButton,
+                        HeightRequest = GEOWertWF.Klassen.Konstanten.Größen.StandardButton,
                         Text = Button3Text,
                         TextColor = GEOWertWF.Klassen.Konstanten.Farben.BlaueFarbeHell,
                         BackgroundColor = Color.Transparent,

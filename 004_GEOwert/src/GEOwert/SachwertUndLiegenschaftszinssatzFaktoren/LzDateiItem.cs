@@ -33,7 +33,6 @@ namespace GEOwert.SachwertUndLiegenschaftszinssatzFaktoren
 				if (Formel.Contains(','))
 					Formel = Formel.Replace(',', '.');
 			}
-			Zins = Zins;
 		}
 		public override string ToString()
 		{
