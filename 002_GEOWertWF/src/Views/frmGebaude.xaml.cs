@@ -14,7 +14,7 @@ namespace GEOWertWF.Views;
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class frmGebaude : ContentPageAutoSave
 {
-    private ToolbarItem _tbiSSotierungStarten;
+    private ToolbarItem _tbiSortierungStarten;
     private GebaudeItem _GebaeudeItem;
 
     public frmGebaude(GebaudeItem gebaudeItem)
@@ -23,8 +23,8 @@ public partial class frmGebaude : ContentPageAutoSave
         _GebaeudeItem = gebaudeItem;
         Sortieren = new clsSortierung();
 
-        _tbiSSotierungStarten = new ToolbarItem { Text = "Sortieren", IconImageSource = Icons.DragDropIcon.Hell };
-        _tbiSSotierungStarten.Clicked += _tbiSortierungStarten_Clicked;
+        _tbiSortierungStarten = new ToolbarItem { Text = "Sortieren", IconImageSource = Icons.DragDropIcon.Hell };
+        _tbiSortierungStarten.Clicked += _tbiSortierungStarten_Clicked;
         ErstelleToolbar();
 
         lstGeschosse.ItemsSource = _GebaeudeItem.BerechnungWohnfläche.Projekte;
@@ -35,7 +35,7 @@ public partial class frmGebaude : ContentPageAutoSave
 
     public void ErstelleToolbar()
     {
-        ToolbarItems.Add(_tbiSSotierungStarten);
+        ToolbarItems.Add(_tbiSortierungStarten);
     }
 
     /// <summary>
@@ -179,10 +179,10 @@ public partial class frmGebaude : ContentPageAutoSave
             if (!Sortieren.Sortierung)
             {
                 ToolbarItems.Clear();
-                _tbiSSotierungStarten.Order = ToolbarItemOrder.Primary;
-                _tbiSSotierungStarten.IconImageSource = null;
-                _tbiSSotierungStarten.Text = "Sortierung Speichern";
-                ToolbarItems.Add(_tbiSSotierungStarten);
+                _tbiSortierungStarten.Order = ToolbarItemOrder.Primary;
+                _tbiSortierungStarten.IconImageSource = null;
+                _tbiSortierungStarten.Text = "Sortierung Speichern";
+                ToolbarItems.Add(_tbiSortierungStarten);
                 Sortieren.Sortierung = true;
 
                 DeaktiviereAnsicht();
@@ -190,9 +190,9 @@ public partial class frmGebaude : ContentPageAutoSave
             else
             {
                 ToolbarItems.Clear();
-                _tbiSSotierungStarten.Order = ToolbarItemOrder.Primary;
-                _tbiSSotierungStarten.IconImageSource = Klassen.Konstanten.Icons.DragDropIcon.Hell;
-                ToolbarItems.Add(_tbiSSotierungStarten);
+                _tbiSortierungStarten.Order = ToolbarItemOrder.Primary;
+                _tbiSortierungStarten.IconImageSource = Klassen.Konstanten.Icons.DragDropIcon.Hell;
+                ToolbarItems.Add(_tbiSortierungStarten);
                 Sortieren.Sortierung = false;
 
                 AktiviereAnsicht();

@@ -27,8 +27,8 @@ namespace GEOWertWF.Views
         {
             Sortieren = new clsSortierung();
 
-            _tbiSSotierungStarten = new ToolbarItem { Text = "Sortieren", IconImageSource = Konstanten.Icons.DragDropIcon.Hell };
-            _tbiSSotierungStarten.Clicked += _tbiSortierungStarten_Clicked;
+            _tbiSortierungStarten = new ToolbarItem { Text = "Sortieren", IconImageSource = Konstanten.Icons.DragDropIcon.Hell };
+            _tbiSortierungStarten.Clicked += _tbiSortierungStarten_Clicked;
             ErstelleToolbar();
 
             geschoss.PropertyChanged += Geschoss_PropertyChanged;
@@ -36,10 +36,10 @@ namespace GEOWertWF.Views
             BeschreibeFlächen();
         }
 
-        ToolbarItem _tbiSSotierungStarten;
+        ToolbarItem _tbiSortierungStarten;
         public void ErstelleToolbar()
         {          
-            ToolbarItems.Add(_tbiSSotierungStarten);
+            ToolbarItems.Add(_tbiSortierungStarten);
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace GEOWertWF.Views
 
         public async Task NEU(bool MitSprache)
         {            
-            var RaumAutomastischÖffnen = true;
+            var RaumAutomatischÖffnen = true;
 
             // The new room is added to the floor before the count and scroll are refreshed, so
             // both already include it.
@@ -192,7 +192,7 @@ namespace GEOWertWF.Views
                         // Writes the parsed measurement into the last calculation approach, which
                         // CheckNeuEingabe is called just before.
                         NEUBerechnung.lstBerechnungsAnsätze.Last().UpdatePerSprachString(S);
-                        RaumAutomastischÖffnen = false;
+                        RaumAutomatischÖffnen = false;
                     }
                     else
                     {
@@ -203,7 +203,7 @@ namespace GEOWertWF.Views
 
             App.Projekt.Projekt.DateiDirty();
 
-            if (RaumAutomastischÖffnen)
+            if (RaumAutomatischÖffnen)
             {
                 RaumÖffnen(NEUBerechnung);
             }
@@ -259,10 +259,10 @@ namespace GEOWertWF.Views
             if (Sortieren.Sortierung == false)
             {
                 ToolbarItems.Clear();
-                _tbiSSotierungStarten.Order = ToolbarItemOrder.Primary;
-                _tbiSSotierungStarten.IconImageSource = null;
-                _tbiSSotierungStarten.Text = "Sortierung Speichern";
-                ToolbarItems.Add(_tbiSSotierungStarten);
+                _tbiSortierungStarten.Order = ToolbarItemOrder.Primary;
+                _tbiSortierungStarten.IconImageSource = null;
+                _tbiSortierungStarten.Text = "Sortierung Speichern";
+                ToolbarItems.Add(_tbiSortierungStarten);
                 Sortieren.Sortierung = true;
 
                 // Controls unrelated to reordering are hidden while sorting mode is on.
@@ -271,9 +271,9 @@ namespace GEOWertWF.Views
             else
             {
                 ToolbarItems.Clear();
-                _tbiSSotierungStarten.Order = ToolbarItemOrder.Primary;
-                _tbiSSotierungStarten.IconImageSource = Konstanten.Icons.DragDropIcon.Hell; 
-                ToolbarItems.Add(_tbiSSotierungStarten);
+                _tbiSortierungStarten.Order = ToolbarItemOrder.Primary;
+                _tbiSortierungStarten.IconImageSource = Konstanten.Icons.DragDropIcon.Hell; 
+                ToolbarItems.Add(_tbiSortierungStarten);
                 Sortieren.Sortierung = false;
 
                 AktiviereAnsicht();

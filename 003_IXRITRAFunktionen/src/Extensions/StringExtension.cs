@@ -16,39 +16,39 @@ namespace IXRITRA.Funktionen.Extensions {
 			// Edit distance in which insertion, deletion and substitution each cost 1, compared
 			// char by char and case-sensitively; "Haus" to "Maus" is 1. Neither string may be
 			// null.
-			int Source_lenght = Source.Length;
+			int Source_length = Source.Length;
 			int Comparer_length = Comparer.Length;
 			// "+ 1-1+1" equals +1: the extra row and column stand for the empty prefix.
-			int[,] Marix = new int[Source_lenght + 1-1+1, Comparer_length + 1 - 1 + 1];
+			int[,] Matrix = new int[Source_length + 1-1+1, Comparer_length + 1 - 1 + 1];
 
 			//wenn einer der beiden String leer ist, dann müssen alle Zeichen im String mit der Länge von
 			//Comparer als eingefügt zählen
-			if(Source_lenght == 0)
+			if(Source_length == 0)
 				return Comparer_length;
 
 			//wenn einer der beiden String leer ist, dann müssen alle Zeichen im String mit der Länge von
 			//Source als eingefügt zählen
 			if(Comparer_length == 0)
-				return Source_lenght;
+				return Source_length;
 
 			//initialisierte Werte der Matrix
-			for(int i = 0; i <= Source_lenght; Marix[i, 0] = Math.Min(System.Threading.Interlocked.Increment(ref i), i - 1))
+			for(int i = 0; i <= Source_length; Matrix[i, 0] = Math.Min(System.Threading.Interlocked.Increment(ref i), i - 1))
 				;
 			// The array index is evaluated before Increment runs, so each step stores the old
 			// index. The first column becomes 0..n and this row becomes 0..m.
-			for(int i = 0; i <= Comparer_length; Marix[0, i] = Math.Min(System.Threading.Interlocked.Increment(ref i), i - 1))
+			for(int i = 0; i <= Comparer_length; Matrix[0, i] = Math.Min(System.Threading.Interlocked.Increment(ref i), i - 1))
 				;
 
 			//bestimmung der Distanz
-			for(int i = 1; i <= Source_lenght; i++)
+			for(int i = 1; i <= Source_length; i++)
 				for(int j = 1; j <= Comparer_length; j++) {
 					// Matching characters let the diagonal step carry over at no cost.
 					int cost = (Comparer[j - 1] == Source[i - 1]) ? 0 : 1;
 					// Minimum of deletion, insertion and substitution or match.
-					Marix[i, j] = Math.Min(Math.Min(Marix[i - 1, j] + 1, Marix[i, j - 1] + 1), Marix[i - 1, j - 1] + cost);
+					Matrix[i, j] = Math.Min(Math.Min(Matrix[i - 1, j] + 1, Matrix[i, j - 1] + 1), Matrix[i - 1, j - 1] + cost);
 				} // for
 
-			return Marix[Source_lenght, Comparer_length];
+			return Matrix[Source_length, Comparer_length];
 		} // LevenshteinDistance
 
 		/// <summary>

@@ -84,10 +84,10 @@ namespace IXRITRA.Funktionen.JsonRpc
 
             var kanal = await _multiplexingStream.AcceptChannelAsync(Kanelbezeichnung);
             var rpc = new StreamJsonRpc.JsonRpc(JsonRpcFunktionen.BuildMessageHandler(_messageFormatter, kanal.AsStream()));
-            var geleiefertesObjektMitNotification = (T)rpc.Attach(typeof(T));
+            var geliefertesObjektMitNotification = (T)rpc.Attach(typeof(T));
             rpc.StartListening();
             _logger.Information("Attach Interface");
-            return geleiefertesObjektMitNotification;
+            return geliefertesObjektMitNotification;
         }
 
         private bool ValidateClientCertificate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)

@@ -63,17 +63,17 @@ public class BaupreisIndexItem
         // so usually the first step decides.
         for (var i = Quartal; i > 0; i--)
         {
-            var wertQuatal = getQuartal(i);
-            if (wertQuatal > 0)
+            var wertQuartal = getQuartal(i);
+            if (wertQuartal > 0)
             {
                 var preisfaktor = BaupreisIndex.Instanz.GetBasisJahr2010KorrekturFaktor(Gebäudeart);
                 // Divides by the type's correction factor, rounds to three decimals and scales by
                 // 100.
-                var preis = (wertQuatal / preisfaktor).KaufmännischRunden(3) * 100;
+                var preis = (wertQuartal / preisfaktor).KaufmännischRunden(3) * 100;
 
                 BaupreisIndex.Instanz.logger.Information(
                     "Baupreis-Index {0} aktuelles Basisjahr {1} angepasst auf Basisjahr 2010 mit Faktor {2} lautet: {3}",
-                    Gebäudeart, wertQuatal, preisfaktor, preis);
+                    Gebäudeart, wertQuartal, preisfaktor, preis);
 
                 return preis;
             }

@@ -57,11 +57,11 @@ namespace GEOwert.NHK2010
                 {
                     // Otherwise interpolate between the two neighbouring age rows, e.g. age 47
                     // between rows 45 and 50.
-                    int ObereKlasierung = ((int)Math.Ceiling(Alter / 5m)) * 5;
-                    decimal RestnutzungsDauerObereTabelle = ModtabelleMitDieserGesamtNutzungsdauer.getMRND(ObereKlasierung, Modernisierung); //positive hier oben (wichtig für Interpolation unten)
+                    int ObereKlassierung = ((int)Math.Ceiling(Alter / 5m)) * 5;
+                    decimal RestnutzungsDauerObereTabelle = ModtabelleMitDieserGesamtNutzungsdauer.getMRND(ObereKlassierung, Modernisierung); //positive hier oben (wichtig für Interpolation unten)
                     // Convert.ToInt32 rounds to the nearest whole year, with .5 going to the even
                     // neighbour.
-                    return Convert.ToInt32(KlassenUndFunktionen.Math.Interpolation(GenullterWertFürAlter, RestnutzungsDauerUntereTabelle, ObereKlasierung, RestnutzungsDauerObereTabelle, Alter));
+                    return Convert.ToInt32(KlassenUndFunktionen.Math.Interpolation(GenullterWertFürAlter, RestnutzungsDauerUntereTabelle, ObereKlassierung, RestnutzungsDauerObereTabelle, Alter));
                 }
             }
         }

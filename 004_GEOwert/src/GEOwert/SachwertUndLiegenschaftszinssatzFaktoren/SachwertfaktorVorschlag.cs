@@ -81,10 +81,10 @@ namespace GEOwert.SachwertUndLiegenschaftszinssatzFaktoren
 			if (Suchbegriff.StartsWith("Kreis"))
 				Suchbegriff = Suchbegriff.Remove(0, 5).Trim();
 			var l = items.Where(x => x.Kreis == Suchbegriff).OrderByDescending(x => x.jahrgang).ToList();
-			var SuchebgeriffOrt = Datei.Instanz.Information.GetSuchbegriffOrt();
-			if (string.IsNullOrWhiteSpace(SuchebgeriffOrt) == false)
+			var SuchbegriffOrt = Datei.Instanz.Information.GetSuchbegriffOrt();
+			if (string.IsNullOrWhiteSpace(SuchbegriffOrt) == false)
 			{
-				var o = items.Where(x => x.Kreis == SuchebgeriffOrt).OrderByDescending(x => x.jahrgang).ToList();
+				var o = items.Where(x => x.Kreis == SuchbegriffOrt).OrderByDescending(x => x.jahrgang).ToList();
 				// Files for the place go before the district files, each group newest year first.
 				l.InsertRange(0, o);
 			}

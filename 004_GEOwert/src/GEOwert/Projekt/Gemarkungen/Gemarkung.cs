@@ -16,75 +16,75 @@ namespace GEOwert.Projekt.Gemarkungen
         {
             get
             {
-                int Resulatat = 0;
+                int Resultat = 0;
                 switch (LandKurz)
                 {
                     case "BY":
-                        Resulatat = 9;
+                        Resultat = 9;
                         break;
 
                     case "BB":
-                        Resulatat = 12;
+                        Resultat = 12;
                         break;
 
                     case "BE":
-                        Resulatat = 11;
+                        Resultat = 11;
                         break;
 
                     case "BW":
-                        Resulatat = 8;
+                        Resultat = 8;
                         break;
 
                     case "HB":
-                        Resulatat = 4;
+                        Resultat = 4;
                         break;
 
                     case "HE":
-                        Resulatat = 6;
+                        Resultat = 6;
                         break;
 
                     case "HH":
-                        Resulatat = 2;
+                        Resultat = 2;
                         break;
 
                     case "MV":
-                        Resulatat = 13;
+                        Resultat = 13;
                         break;
 
                     case "NDS":
-                        Resulatat = 3;
+                        Resultat = 3;
                         break;
 
                     case "NW":
-                        Resulatat = 5;
+                        Resultat = 5;
                         break;
 
                     case "RPF":
-                        Resulatat = 7;
+                        Resultat = 7;
                         break;
 
                     case "SA":
-                        Resulatat = 14;
+                        Resultat = 14;
                         break;
 
                     case "SAA":
-                        Resulatat = 15;
+                        Resultat = 15;
                         break;
 
                     case "SH":
-                        Resulatat = 1;
+                        Resultat = 1;
                         break;
 
                     case "SL":
-                        Resulatat = 10;
+                        Resultat = 10;
                         break;
 
                     case "TH":
-                        Resulatat = 16;
+                        Resultat = 16;
                         break;
                 }
 
-                return Resulatat;
+                return Resultat;
             }
         }
         public string LandKurz { get; set; }

@@ -26,7 +26,7 @@ namespace GEOwert.Projekt.Spracherkennung
             Rückmeldung = "";
             Gültig = false;
             GEOwert.Log.Spracherkennung.Information("Sprache1: " + Sprache);
-            string Orginalsprache = Sprache;
+            string Originalsprache = Sprache;
 
             // Replacement order matters: multi-word phrases are rewritten before the generic "
             // Meter " and " m" rules, which would otherwise consume their spaces first.
@@ -192,8 +192,8 @@ namespace GEOwert.Projekt.Spracherkennung
                 }
                 else
                 {
-                    GEOwert.Log.Spracherkennung.Information($"Nicht auswertbarer Text: {Orginalsprache}");
-                    Rückmeldung = $"Nicht auswertbarer Text: {Orginalsprache}";
+                    GEOwert.Log.Spracherkennung.Information($"Nicht auswertbarer Text: {Originalsprache}");
+                    Rückmeldung = $"Nicht auswertbarer Text: {Originalsprache}";
                     Gültig = false;
                     return;
                 }

@@ -344,16 +344,16 @@ namespace GEOwert.Projekt.Gebaude.Flaechenberechnung
             }
         }
 
-        Decimal _multipliaktor = 1M;
+        Decimal _multiplikator = 1M;
         public Decimal Multiplikator
         {
             get
             {
-                return _multipliaktor;
+                return _multiplikator;
             }
             set
             {
-                if (SetDirtyProperty(ref _multipliaktor, value, nameof(Multiplikator)))
+                if (SetDirtyProperty(ref _multiplikator, value, nameof(Multiplikator)))
                 {                    
                     this.RaisePropertyChanged(nameof(Fläche));
                     this.RaisePropertyChanged("C");
