@@ -98,8 +98,7 @@ public class BorisBW : iBoris
     /// <summary>
     /// Returns an empty list when the parcel or year has no data, including on HTTP 404. Other HTTP
     /// errors are logged and also give an empty list. Web errors without a response and non-web
-    /// exceptions give null, which the
-    /// callers treat as a hard failure.
+    /// exceptions give null, which the callers treat as a hard failure.
     /// </summary>
     private async Task<List<BRWErgebnis>?> GetBodenRichtwerteINTERN(int Jahr)
     {
