@@ -10,11 +10,7 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_Freieparameter
         AußendienstTrupp_Mitarbeiter2 = 4,
         AußendienstTrupp_Mitarbeiter3 = 5,
         AußendienstTrupp_Mitarbeiter4 = 6,
-        /// <summary>
-        /// Mitarbeiter5 and GefahreneStreckenBerechnen share the value 12; the numbers are the
-        /// stored keys, so a change mixes up saved switches.
-        /// </summary>
-        AußendienstTrupp_Mitarbeiter5 = 12,
+        AußendienstTrupp_Mitarbeiter5 = 14,
         AußendienstTrupp_Fahrzeug = 7,
         HöchsterEingetragenerTachoStand = 8,
         AuftragNachImportLöschen = 9,

@@ -106,13 +106,7 @@ namespace JallaTia.Data.Datenhaltung.DORRENIX_TIM_Stundenzettel
         {
             get
             {
-                // Also true when both Stunden and Minuten are non-zero, so a duration like 2:30
-                // counts as defined times although 2:00 does not.
                 if (this.StartZeit > TimeSpan.Zero & this.EndZeit > TimeSpan.Zero)
-                {
-                    return true;
-                }
-                else if (this.Stunden > 0 & this.Minuten > 0)
                 {
                     return true;
                 }
