@@ -29,7 +29,7 @@ internal class RestnutzungsDauerRechner
                 _lstTabelle.Add(new RestnutzungsDauerTabellenItem(0, 1.25, 2.625, 1.525, 60));
                 _lstTabelle.Add(new RestnutzungsDauerTabellenItem(1, 1.25, 2.625, 1.525, 60));
                 _lstTabelle.Add(new RestnutzungsDauerTabellenItem(2, 1.0767, 2.2757, 1.3878, 55));
-                _lstTabelle.Add(new RestnutzungsDauerTabellenItem(3, 0.9033, 1.9263, 1.2505, 55));
+                _lstTabelle.Add(new RestnutzungsDauerTabellenItem(3, 0.9033, 1.9263, 1.2505, 45));
                 _lstTabelle.Add(new RestnutzungsDauerTabellenItem(4, 0.73, 1.577, 1.1133, 40));
                 _lstTabelle.Add(new RestnutzungsDauerTabellenItem(5, 0.6725, 1.4578, 1.085, 35));
                 _lstTabelle.Add(new RestnutzungsDauerTabellenItem(6, 0.615, 1.3385, 1.0567, 30));
