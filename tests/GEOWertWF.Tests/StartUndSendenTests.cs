@@ -1,4 +1,6 @@
+using GEOwert.Projekt;
 using GEOWertReceiver;
+using IXRITRA.Funktionen.JsonRpc;
 using IXRITRA.Funktionen.QrCodeAustausch;
 using Microsoft.AspNetCore.Builder;
 using Xunit;
@@ -26,6 +28,14 @@ namespace GEOWertWF.Tests
             Einstellungen.BaseAdress = new Uri(server.Urls.First() + "/");
             try { await test(ordner); }
             finally { Einstellungen.BaseAdress = vorher; await server.DisposeAsync(); }
+        }
+
+        /// <summary>A desktop receiver that answers the ping but refuses the transfer.</summary>
+        class Verweigerer : iRpcProjektÜbetragung
+        {
+            public Task<bool> PingAsync() => Task.FromResult(true);
+            public Task<bool> BeginAsync() => Task.FromResult(false);
+            public Task SendAsync(byte[] daten) => Task.CompletedTask;
         }
 
         static async Task<T> Warten<T>(Func<T> wert) where T : class
@@ -102,6 +112,20 @@ namespace GEOWertWF.Tests
             var austausch = new QrCodeAustausch<byte[]>("WERTX_Fotomappe", qr);
             Assert.NotNull(await Warten(() => File.Exists(Path.Combine(ordner, austausch.Id.ToString())) ? "" : null));
             Assert.Equal(File.ReadAllBytes(Wertx(projekt)), await austausch.DownloadAsync());
+
+            // A receiver that refuses the transfer: the project goes to the Web API instead.
+            var verweigerer = new Host<iRpcProjektÜbetragung>(0);
+            verweigerer.Start(new Verweigerer());
+            while (verweigerer.Port == 0 || !verweigerer.TcpListener.Server.IsBound) await Task.Delay(10);
+            try
+            {
+                qr = $"GsQrCode;WERTX;V1.0;GUID={Guid.NewGuid()};RPC=127.0.0.1:{verweigerer.Port}";
+                _app.Schirm.Antworten.Enqueue(qr);
+                _app.Eingabe("tap #{Zeile: 1}", "tap #{Senden}");
+                austausch = new QrCodeAustausch<byte[]>("WERTX", qr);
+                Assert.NotNull(await Warten(() => File.Exists(Path.Combine(ordner, austausch.Id.ToString())) ? "" : null));
+            }
+            finally { verweigerer.Stop(); }
         });
 
         [Fact]

@@ -355,14 +355,13 @@ namespace GEOWertWF.Views
                                                         frmp.Show($"Bitte warten, übertrage {mb}MB .. (WIFI)");
 
                                                         await server.SendAsync(daten);
+                                                        // Sent over Wi-Fi: no cloud upload. A server
+                                                        // that refuses Ping or Begin, or an exception,
+                                                        // keeps WebUpload true.
+                                                        WebUpload = false;
                                                     }
                                                 }
                                             }
-                                            // Reached also when Ping or Begin return false, so a
-                                            // refused server still suppresses the cloud upload and
-                                            // counts as success with a beep. Only an exception
-                                            // keeps WebUpload true.
-                                            WebUpload = false;
                                         }
                                         catch (Exception exc)
                                         {
@@ -372,7 +371,7 @@ namespace GEOWertWF.Views
                                 }
 
                                 // Fallback path: used when Wi-Fi is off, the QR code has no RPC
-                                // part, or the Wi-Fi transfer threw.
+                                // part, the server refused, or the Wi-Fi transfer threw.
                                 if (WebUpload)
                                 {
                                     QrCodeSender.Progress = frmp.SetBlobStorage("Bitte warten, Projekt wird übertragen");
