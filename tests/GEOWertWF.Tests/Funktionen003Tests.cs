@@ -109,6 +109,9 @@ namespace GEOWertWF.Tests
             var client = new IXRITRA.Funktionen.JsonRpc.Client<iEcho>();
             var echo = await client.ConnectAsync(new[] { IPAddress.Loopback }, host.Port);
             Assert.Equal("Echo Hallo", await echo.EchoAsync("Hallo"));
+            // The host's access data: one IP:Port a local address, joined by "|".
+            var zweiter = await new IXRITRA.Funktionen.JsonRpc.Client<iEcho>().ConnectAsync($"RPC=127.0.0.1:{host.Port}|127.0.0.1:{host.Port}", false, null);
+            Assert.Equal("Echo Du", await zweiter.EchoAsync("Du"));
             host.Stop();
         }
     }

@@ -28,7 +28,7 @@ namespace IXRITRA.Funktionen.JsonRpc
         }
 
         /// <summary>
-        /// Verbindet sich über eine Verbindungszeichenfolge im Format RPC=IP:Port
+        /// Verbindet sich über eine Verbindungszeichenfolge im Format RPC=IP:Port[|IP:Port…]
         /// </summary>
         public async Task<T> ConnectAsync(string RPCVerbindungszeichenfolge, bool SslVerwenden, object ClientTarget)
         {
@@ -40,7 +40,9 @@ namespace IXRITRA.Funktionen.JsonRpc
                 RPCVerbindungszeichenfolge = RPCVerbindungszeichenfolge.Remove(0, 4);
             }
 
-            string[] zeichenfolge = RPCVerbindungszeichenfolge.Split(':');
+            // The host lists one IP:Port a local address, joined by "|"; all use the first one's port.
+            string[] einträge = RPCVerbindungszeichenfolge.Split('|');
+            string[] zeichenfolge = einträge[0].Split(':');
             if (zeichenfolge.Length != 2)
             {
                 Funktionen.Logger.Information($"RPCVerbindungszeichenfolge Split Length {zeichenfolge.Length}");
@@ -50,7 +52,7 @@ namespace IXRITRA.Funktionen.JsonRpc
             {
                 if (int.TryParse(zeichenfolge[1], out int Port))
                 {
-                    return await ConnectAsync(new IPAddress[] { ipAddress }, Port, SslVerwenden, ClientTarget);
+                    return await ConnectAsync(einträge.Select(x => IPAddress.Parse(x.Split(':')[0])).ToArray(), Port, SslVerwenden, ClientTarget);
                 }
                 else
                 {
