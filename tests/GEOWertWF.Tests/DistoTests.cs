@@ -50,6 +50,7 @@ namespace GEOWertWF.Tests
             Assert.Contains("18,57 m²", bild);
             // Edit the first height to 1,5 m (only half of the 1–2 m strip: 1,73 m²), then delete the first row.
             Assert.Contains("23,77 m²", _app.Eingabe("type #{\"0,50\"} 1,5"));
+            Assert.Contains("23,77 m²", _app.Eingabe("type #{\"1,50\"} 1,5x"));      // a typo keeps 1,5 m
             Assert.Contains("25,50 m²", _app.Eingabe("tap #{loeschen_hell}", "Ja"));
             bild = _app.Eingabe("back");
             Assert.Contains("Eingabe: \"25,50\"", bild);

@@ -34,6 +34,8 @@ namespace GEOWertWF.Tests
             bild = _app.Eingabe($"type {Feld(bild, 0, 0)} 4,5");
             bild = _app.Eingabe($"type {Feld(bild, 0, 1)} 3");
             Assert.Contains("Gesamtfläche 13,50 m²", bild);                              // a new empty row follows
+            bild = _app.Eingabe($"type {Feld(bild, 0, 0)} 4,6x");                         // a typo keeps the stored 4,5
+            Assert.Contains("Gesamtfläche 13,50 m²", bild);
             bild = _app.Eingabe($"tap {Menü(bild, 1)}", "Maße einsprechen", "2 mal 1,5");
             bild = _app.Eingabe($"tap {Menü(bild, 1)}", "als Abzug");
             Assert.Contains("Gesamtfläche 10,50 m²", bild);
@@ -62,6 +64,8 @@ namespace GEOWertWF.Tests
             Assert.Contains("⌀ 4,00 × ⌀ 3,00 = 12,00 m²", bild);                           // the line's measure is the first one
             bild = _app.Eingabe($"type {Feld(bild, 1, 0)} 4,2");
             bild = _app.Eingabe($"type {Feld(bild, 1, 1)} 3,2");
+            Assert.Contains("⌀ 4,10 × ⌀ 3,10 = 12,71 m²", bild);
+            bild = _app.Eingabe($"type {Feld(bild, 0, 0)} 4,1x");                         // a typo keeps the stored 4
             Assert.Contains("⌀ 4,10 × ⌀ 3,10 = 12,71 m²", bild);
             bild = _app.Eingabe("tap #{loeschen_hell}", "Ja");
             Assert.Contains("⌀ 4,20 × ⌀ 3,20 = 13,44 m²", bild);

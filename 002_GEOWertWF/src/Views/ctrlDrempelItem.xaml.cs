@@ -85,7 +85,10 @@ namespace GEOWertWF.Views
 
         private void ValuesEinlesen(GsEntryBox sender)
         {
-            // Empty or whitespace text stores zero instead of being passed to the converter.
+            // Empty or whitespace text stores zero instead of being passed to the converter;
+            // unreadable text (a typo) keeps the stored value.
+            if (!String.IsNullOrWhiteSpace(sender.Text) && !decimal.TryParse(sender.Text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture, out _))
+                return;
             decimal decimalWert = 0;
             if (!String.IsNullOrWhiteSpace(sender.Text))
                 decimalWert = (decimal)con.Convert(sender.Text, typeof(decimal), null, null);

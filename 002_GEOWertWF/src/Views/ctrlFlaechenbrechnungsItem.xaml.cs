@@ -215,8 +215,8 @@ namespace GEOWertWF.Views
         }
 
         /// <summary>
-        /// Empty input and any conversion failure both store 0, so clearing a field sets its value
-        /// to zero.
+        /// Empty input stores 0, so clearing a field sets its value to zero; unreadable text, such
+        /// as a typo or the parenthesised averaged value, leaves the stored value unchanged.
         /// </summary>
         private void ValuesEinlesen(object sender)
         {
@@ -228,12 +228,12 @@ namespace GEOWertWF.Views
             {
                 if (!string.IsNullOrWhiteSpace(neu))
                 {
-                    Wert = (decimal)con.Convert(neu, typeof(decimal), null, null);
+                    Wert = decimal.Parse(neu, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture);
                 }
             }
             catch
             {
-                Wert = 0;
+                return;
             }
 
             // The sender decides which model value is written; a sender other than the three
