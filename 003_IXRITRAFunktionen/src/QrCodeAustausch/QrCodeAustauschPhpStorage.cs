@@ -88,7 +88,7 @@ namespace IXRITRA.Funktionen.QrCodeAustausch
                 return eSaveUploadResult.FalscherDatentyp;
 
             // Data is stored uncompressed.
-            return (await UploadAsync(Data, CompressionLevel.NoCompression)) ? eSaveUploadResult.Success : eSaveUploadResult.SaveFehler;
+            return (await UploadAsync(Data, CompressionLevel.NoCompression)) ? eSaveUploadResult.Erfolgreich : eSaveUploadResult.UploadFehler;
         }
 
         private string RequestDatenTyp { get; } = "";
