@@ -31,6 +31,8 @@ namespace GEOWertWF.Tests
             {
                 Schirm.Befehl(Regex.Replace(zeile, @"#\{(.+?)\}", m => Nr(bild, m.Groups[1].Value).ToString()));
                 bild = Schirm.Ausgabe();
+                // A progress page without a question stands for work still running: wait for it as a user does.
+                for (int i = 0; i < 300 && bild.Contains("=== Bitte warten (modal) ===") && !bild.Contains("--- Dialog ---"); i++) { Thread.Sleep(100); bild = Schirm.Ausgabe(); }
             }
             return bild;
         }

@@ -8,7 +8,8 @@ namespace IXRITRA.XF.Forms.Progress
     /// <summary>
     /// Fortschrittsanzeige als modale Seite mit Titel, Meldung, Fortschrittsbalken und Abbrechen-Schaltfläche
     /// (bricht CancellationTokenSource ab). Sichtbar ab Show oder PerformStep bis Close oder Dispose; alle Aufrufe
-    /// sind aus jedem Thread erlaubt und laufen der Reihe nach im UI-Thread.
+    /// sind aus jedem Thread erlaubt und laufen der Reihe nach im UI-Thread, auch die mehrerer Anzeigen: das Close
+    /// der einen kommt vor dem Show der nächsten, sonst bliebe sie unter dieser im Modal-Stapel stehen.
     /// </summary>
     public class frmProgress : IDisposable
     {
@@ -18,8 +19,8 @@ namespace IXRITRA.XF.Forms.Progress
         private readonly Label lblTitel = new Label { FontAttributes = FontAttributes.Bold, HorizontalTextAlignment = TextAlignment.Center };
         private readonly Label lblMeldung = new Label { HorizontalTextAlignment = TextAlignment.Center };
         private readonly ProgressBar pgbFortschritt = new ProgressBar { IsVisible = false };
-        private readonly object sperre = new object();
-        private Task ablauf = Task.CompletedTask;
+        private static readonly object sperre = new object();
+        private static Task ablauf = Task.CompletedTask;
         private bool offen;
 
         #endregion
