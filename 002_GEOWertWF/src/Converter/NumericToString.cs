@@ -7,7 +7,8 @@ namespace GEOWertWF.Converter
     /// <summary>
     /// Converts between a number and its text in the current culture, in both directions: to string
     /// with the number of decimals given as parameter (default 2, e.g. 2.5 → "2,50" in de-DE), to
-    /// decimal from the typed text (empty or unreadable text gives 0).
+    /// decimal from the typed text (empty text gives 0; unreadable text throws FormatException, so the caller can
+    /// keep the value it has).
     /// </summary>
     public class NumericToString : IValueConverter
     {
@@ -19,8 +20,8 @@ namespace GEOWertWF.Converter
                 return System.Convert.ToDecimal(value ?? 0m).ToString("N" + stellen, CultureInfo.CurrentCulture);
             }
 
-            decimal.TryParse(value as string, NumberStyles.Number, CultureInfo.CurrentCulture, out decimal wert);
-            return wert;
+            string text = value as string;
+            return string.IsNullOrWhiteSpace(text) ? 0m : decimal.Parse(text, NumberStyles.Number, CultureInfo.CurrentCulture);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

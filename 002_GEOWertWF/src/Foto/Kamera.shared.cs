@@ -187,7 +187,7 @@ namespace GEOWertWF.Foto
             }
         }
 
-        private void ErstelleFotomappe()
+        internal void ErstelleFotomappe()
         {
             Logger.TraceStart("ErstelleFotomappe");
 

@@ -144,8 +144,7 @@ namespace GEOWertWF.Kamera2
                         // full-size picture while the stored photo keeps only the scaled version.
                         byte[] bytesTablet = e.ImageData.Clone() as byte[];
                         // A project without a photo folder gets one, as in Kamera.
-                        if (App.Projekt.Projekt.Information.Fotodokumentation.lstMappen.Count == 0)
-                            App.Projekt.Projekt.Information.Fotodokumentation.lstMappen.Add(new Fotomappe() { Bezeichnung = GEOWertWF.Klassen.Konstanten.Texte.NeueMappeBezeichnung });
+                        Kamera.Current.Value.ErstelleFotomappe();
                         // The name is taken before the photo is added to the list, so it is
                         // computed from the photos already stored for this origin.
                         string dateiname = App.Projekt.Projekt.Information.Fotodokumentation.lstMappen[0].GetNächsteFotoBezeichnung(_herkunft);

@@ -87,11 +87,16 @@ namespace GEOWertWF.Views
         {
             // Empty or whitespace text stores zero instead of being passed to the converter;
             // unreadable text (a typo) keeps the stored value.
-            if (!String.IsNullOrWhiteSpace(sender.Text) && !decimal.TryParse(sender.Text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture, out _))
-                return;
             decimal decimalWert = 0;
-            if (!String.IsNullOrWhiteSpace(sender.Text))
-                decimalWert = (decimal)con.Convert(sender.Text, typeof(decimal), null, null);
+            try
+            {
+                if (!String.IsNullOrWhiteSpace(sender.Text))
+                    decimalWert = (decimal)con.Convert(sender.Text, typeof(decimal), null, null);
+            }
+            catch (FormatException)
+            {
+                return;
+            }
 
             // Matched by reference against the three entry fields; a sender that is none of them,
             // or a null from a failed cast, changes nothing.

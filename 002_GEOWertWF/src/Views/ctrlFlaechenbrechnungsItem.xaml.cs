@@ -228,7 +228,7 @@ namespace GEOWertWF.Views
             {
                 if (!string.IsNullOrWhiteSpace(neu))
                 {
-                    Wert = decimal.Parse(neu, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture);
+                    Wert = (decimal)con.Convert(neu, typeof(decimal), null, null);
                 }
             }
             catch

@@ -77,10 +77,16 @@ namespace GEOWertWF.Views
         private void ValuesEinlesen(GsDistoEntry feld)
         {
             var messung = (MittelBerechnungsItem)feld.BindingContext;
-            // Unreadable text (a typo) keeps the stored measure; empty text stores 0.
-            if (!string.IsNullOrWhiteSpace(feld.Text) && !decimal.TryParse(feld.Text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture, out _))
+            decimal wert;
+            try
+            {
+                wert = (decimal)con.Convert(feld.Text, typeof(decimal), null, null);
+            }
+            catch (FormatException)
+            {
+                // Unreadable text (a typo) keeps the stored measure; empty text stores 0.
                 return;
-            decimal wert = (decimal)con.Convert(feld.Text, typeof(decimal), null, null);
+            }
             if (feld.ArtDerMessung == GsDistoEntry.eArtDerMessung.StreckeA)
             {
                 messung.A = wert;
